@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class ExampleClass : MonoBehaviour {
+
+    public int pixWidth;
+    public int pixHeight;
+    public float xOrg;
+    public float yOrg;
+    public float scale = 1.0F;
+    private Texture2D noiseTex;
+    private Renderer rend;
+
+    // Use this for initialization
+    void Start () {
+        rend = GetComponent<Renderer>();
+        // The size is fixed here, so later changes to pixWidth or pixHeight have no effect.
+        noiseTex = new Texture2D(pixWidth, pixHeight);
+
+        rend.material.mainTexture = noiseTex;
+    }
+   
+    void CalcNoise()
+    {
+        // The counters are floats so x / width below is not integer division.
+        for (float y = 0.0F; y < noiseTex.height; y++)
+        {
+            for (float x = 0.0F; x < noiseTex.width; x++)
+            {
+                // This maps each column into [xOrg, xOrg + scale). For example, with width 256 and
+                // scale 1, column 128 gives xOrg + 0.5.
+                float xCoord = xOrg + x / noiseTex.width * scale;
+                float yCoord = yOrg + y / noiseTex.height * scale;
+                float sample = Mathf.PerlinNoise(xCoord, yCoord);
+
+
+                
+            }
+        }
+    }
+	// Update is called once per frame
+	void Update () {
+        CalcNoise();
+    }
+}
