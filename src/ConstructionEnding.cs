@@ -1,5 +1,3 @@
-using RenderHeads.Media.AVProVideo;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

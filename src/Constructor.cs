@@ -1,4 +1,3 @@
-using RenderHeads.Media.AVProVideo.Demos;
 using System.Collections;
 using UnityEngine;
 /// <summary>

@@ -1,4 +1,3 @@
-using AudioManager;
 using UnityEngine;
 
 public class DividedEndingBehaviour : EndingBehaviour

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using AudioManager;
 using UnityEngine;
 
 public class DividedWorldLantern : InteractiveObject

@@ -1,5 +1,3 @@
-using Anim;
-using AudioManager;
 using UnityEngine;
 
 public class DoorConstructor : OpenableObject

@@ -1,4 +1,3 @@
-using AudioManager;
 using UnityEngine;
 
 [RequireComponent(typeof(AudioSource))]

@@ -30,7 +30,7 @@ public class FootstepGenerator : MonoBehaviour
 	private ParticleInfoNode[] FootstepDatas;
 
 	public float FootstepInterval = 0.5f;
-	public FootstepDoor nextDoor;
+	public OpenableObject nextDoor;
 
 	int FootstepID;
 	

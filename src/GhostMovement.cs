@@ -342,7 +342,7 @@ public class GhostMovement : MonoBehaviourHelper
 
 		if(IsEnergyFull)
 		{
-			for(int i = 0; i <= GlobalGameState.PropEnergyArray.Length - 1; i++)
+			for(int i = 0; i <= GlobalGameState.PropEnergyArray.Count - 1; i++)
 			{
 				if(!GlobalGameState.PropEnergyArray[i]) { continue; }
 
@@ -356,7 +356,7 @@ public class GhostMovement : MonoBehaviourHelper
 			return;
 		}
 
-		for(int i = 0; i <= GlobalGameState.PropEnergyArray.Length - 1; i++)
+		for(int i = 0; i <= GlobalGameState.PropEnergyArray.Count - 1; i++)
 		{
 			if(!GlobalGameState.PropEnergyArray[i]) { continue; }
 

@@ -16,6 +16,7 @@ public class PropEnergy : InteractiveObject
 		ps = GetComponentInChildren<ParticleSystem>();
 
 		InteractionLookTarget = this.gameObject;
+		GlobalGameState.PropEnergyArray.Add(gameObject);
 	}
 
 	public void PlayVFX()

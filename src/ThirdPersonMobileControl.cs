@@ -14,6 +14,12 @@ public class ThirdPersonMobileControl : MonoBehaviourHelper, IDragHandler, IPoin
 	bool touched = false;
 	public bool Interactible=true;
 
+	void Start()
+	{
+		// The stick's background is on this object, its knob is the first child.
+		bgImg = GetComponent<Image>();
+		joystickImg = transform.GetChild(0).GetComponent<Image>();
+	}
 	
 	public virtual void OnDrag(PointerEventData ped)
 	{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 
 [RequireComponent(typeof (ThirdPersonCharacter))]
 public class ThirdPersonUserControl : MonoBehaviour
@@ -20,7 +19,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 	private bool standaloneInteractEnable=true;
 
 	[HideInInspector] public Vector3 Movement;
-	public MobileFreeJoystick MobileControllerAxis;
+	public ThirdPersonMobileControl MobileControllerAxis;
 	public ControlMode ControlType=ControlMode.General;
 	public enum ControlMode
 	{
@@ -56,6 +55,13 @@ public class ThirdPersonUserControl : MonoBehaviour
 
 	private void Update()
 	{
+		// Space interacts; the flag keeps one press from firing twice within 0.5 s.
+		if (standaloneInteractEnable && Input.GetKeyDown(KeyCode.Space))
+		{
+			m_Character.Interact(true);
+			standaloneInteractEnable = false;
+			Invoke("ResetStandAloneInteraction", 0.5f);
+		}
 	}
 
 	void ResetStandAloneInteraction()

@@ -1,0 +1,64 @@
+// Stand-in for part of Unity's scripting API: Animator (a parameter store over blank one-second clips) and AnimatorStateInfo.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        readonly string state;
+        readonly float time;
+
+        internal AnimatorStateInfo(string state, float time) { this.state = state; this.time = time; }
+
+        public float length => 1f;
+        public float normalizedTime => time / length;
+        public bool IsName(string name) => !string.IsNullOrEmpty(state) && (name == state || name == "Base Layer." + state);
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, float> dampSpeeds = new Dictionary<string, float>();
+        [NonSerialized] string state = "";
+        [NonSerialized] float stateTime;
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public Vector3 deltaPosition => Vector3.zero;
+
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+        public void SetTrigger(string name) { bools[name] = true; }
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
+
+        public void SetFloat(string name, float value, float dampTime, float deltaTime)
+        {
+            floats.TryGetValue(name, out float current);
+            dampSpeeds.TryGetValue(name, out float vel);
+            if (deltaTime <= 0f) return;
+            float smooth = Math.Max(0.0001f, dampTime), omega = 2f / smooth, x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = current - value, temp = (vel + omega * change) * deltaTime;
+            vel = (vel - omega * temp) * exp;
+            float output = value + (change + temp) * exp;
+            if (value - current > 0f == output > value) { output = value; vel = 0f; }
+            floats[name] = output;
+            dampSpeeds[name] = vel;
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            if (!float.IsNegativeInfinity(normalizedTime)) stateTime = normalizedTime;
+            else if (stateName != state) stateTime = 0f;
+            state = stateName;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state, stateTime); }
+
+        internal override void EngineFrame(float dt) { if (enabled) stateTime += dt * speed; }
+    }
+}

@@ -1,0 +1,309 @@
+// Stand-in for the LeanTween tweening library: tweens advance in the Update of a hidden object, inside the host loop.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum LeanTweenType
+{
+    linear,
+    easeInQuad, easeOutQuad, easeInOutQuad,
+    easeInCubic, easeOutCubic, easeInOutCubic,
+    easeInQuart, easeOutQuart, easeInOutQuart,
+    easeInQuint, easeOutQuint, easeInOutQuint,
+    easeInSine, easeOutSine, easeInOutSine,
+    easeInExpo, easeOutExpo, easeInOutExpo,
+    easeInCirc, easeOutCirc, easeInOutCirc,
+    easeInBack, easeOutBack, easeInOutBack,
+    easeInElastic, easeOutElastic, easeInOutElastic,
+    easeInBounce, easeOutBounce, easeInOutBounce,
+}
+
+public class LTDescr
+{
+    internal GameObject target;
+    internal float time;
+    float delay, passed;
+    internal Func<Action<float>> prepare;
+    internal Action<float> onUpdate;
+    Action<float> apply;
+    LeanTweenType ease = LeanTweenType.linear;
+    Action onStart, onComplete;
+    int loops = 1, pass;
+    bool pingPong, backward, started;
+    internal bool done;
+
+    public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
+    public LTDescr setDelay(float delay) { this.delay = delay; return this; }
+    public LTDescr setOnStart(Action onStart) { this.onStart = onStart; return this; }
+    public LTDescr setOnUpdate(Action<float> onUpdate) { this.onUpdate = onUpdate; return this; }
+    public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
+    // 0 or less loops without end.
+    public LTDescr setLoopCount(int loopCount) { loops = pingPong ? 2 * Math.Max(loopCount, 0) : Math.Max(loopCount, 0); return this; }
+    // No count or 0: endless; n: n times there and back.
+    public LTDescr setLoopPingPong(int loops = 0) { pingPong = true; this.loops = 2 * Math.Max(loops, 0); return this; }
+
+    // Advances by dt; true once the tween has ended.
+    internal bool Tick(float dt)
+    {
+        if (target == null) return true;
+        if (!started)
+        {
+            delay -= dt;
+            if (delay > 0f) return false;
+            dt = -delay;
+            started = true;
+            onStart?.Invoke();
+            apply = prepare();
+        }
+        passed += dt;
+        float r = time > 0f ? Math.Min(passed / time, 1f) : 1f;
+        apply(LeanTween.Ease(ease, backward ? 1f - r : r));
+        if (r < 1f) return false;
+        pass++;
+        if (loops > 0 && pass >= loops) { onComplete?.Invoke(); return true; }
+        passed = time > 0f ? Math.Min(passed - time, time) : 0f;
+        if (pingPong) backward = !backward;
+        return false;
+    }
+}
+
+public static class LeanTween
+{
+    class Runner : MonoBehaviour
+    {
+        void Update() => Tick(Time.deltaTime);
+    }
+
+    static readonly List<LTDescr> tweens = new List<LTDescr>();
+    static GameObject runner;
+
+    internal static void ResetState() { tweens.Clear(); runner = null; }
+
+    static void Tick(float dt)
+    {
+        foreach (LTDescr d in tweens.ToArray())
+        {
+            if (d.done) continue;
+            bool end;
+            try { end = d.Tick(dt); }
+            catch (Exception e) { Debug.LogException(e); end = true; }
+            if (end) { d.done = true; tweens.Remove(d); }
+        }
+    }
+
+    static LTDescr Add(GameObject target, float time, Func<Action<float>> prepare)
+    {
+        if (runner == null)
+        {
+            runner = new GameObject("~LeanTween");
+            runner.AddComponent<Runner>();
+            UnityEngine.Object.DontDestroyOnLoad(runner);
+        }
+        var d = new LTDescr { target = target, time = time, prepare = prepare };
+        tweens.Add(d);
+        return d;
+    }
+
+    static float Lerp(float a, float b, float t) => a + (b - a) * t;
+
+    // The start angle moved by whole turns to lie within half a turn of the end angle.
+    static float Near(float from, float to)
+    {
+        while (from - to > 180f) from -= 360f;
+        while (to - from > 180f) from += 360f;
+        return from;
+    }
+
+    public static LTDescr value(GameObject gameObject, float from, float to, float time)
+    {
+        LTDescr d = null;
+        d = Add(gameObject, time, () => t => d.onUpdate?.Invoke(Lerp(from, to, t)));
+        return d;
+    }
+
+    public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
+        => value(gameObject, from, to, time).setOnUpdate(callOnUpdate);
+
+    public static LTDescr move(GameObject gameObject, Vector3 to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            Vector3 a = tr.position;
+            return t => tr.position = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+        });
+    }
+
+    public static LTDescr moveY(GameObject gameObject, float to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            float a = tr.position.y;
+            return t => { Vector3 p = tr.position; tr.position = new Vector3(p.x, Lerp(a, to, t), p.z); };
+        });
+    }
+
+    public static LTDescr moveZ(GameObject gameObject, float to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            float a = tr.position.z;
+            return t => { Vector3 p = tr.position; tr.position = new Vector3(p.x, p.y, Lerp(a, to, t)); };
+        });
+    }
+
+    public static LTDescr rotateX(GameObject gameObject, float to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            Vector3 e = tr.eulerAngles;
+            float a = Near(e.x, to);
+            return t => tr.eulerAngles = new Vector3(Lerp(a, to, t), e.y, e.z);
+        });
+    }
+
+    public static LTDescr rotateY(GameObject gameObject, float to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            Vector3 e = tr.eulerAngles;
+            float a = Near(e.y, to);
+            return t => tr.eulerAngles = new Vector3(e.x, Lerp(a, to, t), e.z);
+        });
+    }
+
+    public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            Vector3 e = tr.localEulerAngles;
+            Vector3 a = new Vector3(Near(e.x, to.x), Near(e.y, to.y), Near(e.z, to.z));
+            return t => tr.localEulerAngles = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+        });
+    }
+
+    public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
+    {
+        Transform tr = gameObject.transform;
+        return Add(gameObject, time, () =>
+        {
+            Vector3 a = tr.localScale;
+            return t => tr.localScale = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+        });
+    }
+
+    // Fades the colour alpha of the object's TextMesh.
+    public static LTDescr alpha(GameObject gameObject, float to, float time)
+    {
+        return Add(gameObject, time, () =>
+        {
+            TextMesh tm = gameObject.GetComponent<TextMesh>();
+            if (tm == null) return t => { };
+            float a = tm.color.a;
+            return t => { Color c = tm.color; tm.color = new Color(c.r, c.g, c.b, Lerp(a, to, t)); };
+        });
+    }
+
+    // Tweens the colour of the UI Text on the rect's object.
+    public static LTDescr textColor(RectTransform rectTransform, Color to, float time)
+    {
+        return Add(rectTransform.gameObject, time, () =>
+        {
+            Text text = rectTransform.GetComponent<Text>();
+            if (text == null) return t => { };
+            Color a = text.color;
+            return t => text.color = new Color(Lerp(a.r, to.r, t), Lerp(a.g, to.g, t), Lerp(a.b, to.b, t), Lerp(a.a, to.a, t));
+        });
+    }
+
+    public static void cancel(GameObject gameObject)
+    {
+        foreach (LTDescr d in tweens)
+            if (ReferenceEquals(d.target, gameObject)) d.done = true;
+        tweens.RemoveAll(d => d.done);
+    }
+
+    internal static float Ease(LeanTweenType type, float t)
+    {
+        switch (type)
+        {
+            case LeanTweenType.easeInQuad: return In(t, 2);
+            case LeanTweenType.easeOutQuad: return Out(t, 2);
+            case LeanTweenType.easeInOutQuad: return InOut(t, 2);
+            case LeanTweenType.easeInCubic: return In(t, 3);
+            case LeanTweenType.easeOutCubic: return Out(t, 3);
+            case LeanTweenType.easeInOutCubic: return InOut(t, 3);
+            case LeanTweenType.easeInQuart: return In(t, 4);
+            case LeanTweenType.easeOutQuart: return Out(t, 4);
+            case LeanTweenType.easeInOutQuart: return InOut(t, 4);
+            case LeanTweenType.easeInQuint: return In(t, 5);
+            case LeanTweenType.easeOutQuint: return Out(t, 5);
+            case LeanTweenType.easeInOutQuint: return InOut(t, 5);
+            case LeanTweenType.easeInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
+            case LeanTweenType.easeOutSine: return MathF.Sin(t * MathF.PI / 2f);
+            case LeanTweenType.easeInOutSine: return (1f - MathF.Cos(t * MathF.PI)) / 2f;
+            case LeanTweenType.easeInExpo: return t <= 0f ? 0f : MathF.Pow(2f, 10f * t - 10f);
+            case LeanTweenType.easeOutExpo: return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
+            case LeanTweenType.easeInOutExpo:
+                return t <= 0f ? 0f : t >= 1f ? 1f : t < 0.5f ? MathF.Pow(2f, 20f * t - 10f) / 2f : (2f - MathF.Pow(2f, -20f * t + 10f)) / 2f;
+            case LeanTweenType.easeInCirc: return 1f - MathF.Sqrt(1f - t * t);
+            case LeanTweenType.easeOutCirc: return MathF.Sqrt(1f - (t - 1f) * (t - 1f));
+            case LeanTweenType.easeInOutCirc:
+                return t < 0.5f ? (1f - MathF.Sqrt(1f - 4f * t * t)) / 2f : (MathF.Sqrt(1f - MathF.Pow(-2f * t + 2f, 2f)) + 1f) / 2f;
+            case LeanTweenType.easeInBack: return BackIn(t);
+            case LeanTweenType.easeOutBack: return 1f - BackIn(1f - t);
+            case LeanTweenType.easeInOutBack:
+                {
+                    const float s = 1.70158f * 1.525f;
+                    return t < 0.5f
+                        ? MathF.Pow(2f * t, 2f) * ((s + 1f) * 2f * t - s) / 2f
+                        : (MathF.Pow(2f * t - 2f, 2f) * ((s + 1f) * (2f * t - 2f) + s) + 2f) / 2f;
+                }
+            case LeanTweenType.easeInElastic: return 1f - ElasticOut(1f - t);
+            case LeanTweenType.easeOutElastic: return ElasticOut(t);
+            case LeanTweenType.easeInOutElastic:
+                {
+                    if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
+                    float w = MathF.Sin((20f * t - 11.125f) * (2f * MathF.PI / 4.5f));
+                    return t < 0.5f ? -MathF.Pow(2f, 20f * t - 10f) * w / 2f : MathF.Pow(2f, -20f * t + 10f) * w / 2f + 1f;
+                }
+            case LeanTweenType.easeInBounce: return 1f - BounceOut(1f - t);
+            case LeanTweenType.easeOutBounce: return BounceOut(t);
+            case LeanTweenType.easeInOutBounce:
+                return t < 0.5f ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
+            default: return t;
+        }
+    }
+
+    static float In(float t, int p) => MathF.Pow(t, p);
+    static float Out(float t, int p) => 1f - MathF.Pow(1f - t, p);
+    static float InOut(float t, int p) => t < 0.5f ? MathF.Pow(2f * t, p) / 2f : 1f - MathF.Pow(2f - 2f * t, p) / 2f;
+
+    static float BackIn(float t)
+    {
+        const float s = 1.70158f;
+        return t * t * ((s + 1f) * t - s);
+    }
+
+    static float ElasticOut(float t)
+    {
+        if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
+        return MathF.Pow(2f, -10f * t) * MathF.Sin((10f * t - 0.75f) * (2f * MathF.PI / 3f)) + 1f;
+    }
+
+    static float BounceOut(float t)
+    {
+        const float n = 7.5625f, d = 2.75f;
+        if (t < 1f / d) return n * t * t;
+        if (t < 2f / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
+        if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
+        t -= 2.625f / d;
+        return n * t * t + 0.984375f;
+    }
+}
