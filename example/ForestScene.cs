@@ -163,6 +163,22 @@ public class ForestScene
         Player.transform.position = position;
     }
 
+    /// <summary>Steps until input unlocks, then places the hero before the current stage until the ghost rests there.</summary>
+    public EventGround ReachStage()
+    {
+        for (int i = 0; i < 300 && !GameUtility.AllowUserInput; i++)
+        {
+            Engine.Step(1f / 30f);
+        }
+        Vector3 stage = EventData.GetEventWorldPosition(GameObject.Find("PuzzleData").GetComponent<EventData>().EventInfos[State.CurrentMapID].Coord);
+        Place(stage - new Vector3(0f, 0f, 4f));
+        for (int i = 0; i < 600 && GhostGirl.GhostState == GhostMovement.State.Pointing; i++)
+        {
+            Engine.Step(1f / 30f);
+        }
+        return State.CurrentEventStage;
+    }
+
     public void Press(KeyCode key)
     {
         Engine.Press(key);

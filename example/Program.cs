@@ -14,20 +14,9 @@ public static class Program
         scene = ForestScene.Build(ForestScene.DoorRowStage("Stage1", 1));
         Engine.Step(1f / 30f);
         Console.WriteLine($"start: map {scene.State.CurrentMapID}, hero at {Show(scene.Player.transform.position)}, ghost {scene.GhostGirl.GhostState}");
-        while (!GameUtility.AllowUserInput)
-        {
-            Engine.Step(1f / 30f);
-        }
-        Console.WriteLine($"input unlocked at {Time.time:0.0} s");
-
-        scene.Place(new Vector3(0f, 0f, 76f));
-        for (int i = 0; i < 600 && scene.GhostGirl.GhostState != GhostMovement.State.Resting; i++)
-        {
-            Engine.Step(1f / 30f);
-        }
+        stage = scene.ReachStage();
         Engine.Run(1f);
-        stage = scene.State.CurrentEventStage;
-        Console.WriteLine($"ghost reached the stage: {scene.GhostGirl.GhostState}, stage {scene.State.CurrentEventStage.name}, music '{scene.Audio.MainAudioSource.clip.name}', light {scene.GlobalLight.intensity}");
+        Console.WriteLine($"input unlocked, walked to the stage; ghost: {scene.GhostGirl.GhostState}, stage {scene.State.CurrentEventStage.name}, music '{scene.Audio.MainAudioSource.clip.name}', light {scene.GlobalLight.intensity}");
 
         Console.WriteLine($"wrong door 2 first: opened {TryDoor(2)}; after it, open doors: {OpenDoors()}");
         for (int id = 0; id < 6; id++)
