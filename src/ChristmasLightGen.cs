@@ -48,12 +48,12 @@ public class ChristmasLightGen : MonoBehaviour
     {
         // Guide points must exist before they are hidden or sampled, so this runs first.
         SetupGuideComp();
+        CreateLightPath();
+        CreateLights();
         if (HideOnExecute)
         {
             DisableTransforms();
         }
-        CreateLightPath();
-        CreateLights();
     }
     #endregion MonoBehaviour
 

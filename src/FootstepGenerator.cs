@@ -47,11 +47,11 @@ public class FootstepGenerator : MonoBehaviour
 	{
 		SetupGuideComp ();
 
+		CreateFootSteps ();
+
 		if (HideOnExecute) {
 			DisableTransforms();
 		}
-
-		CreateFootSteps ();
 
 		// Nothing is emitted until StartAnimation is called.
 		PS.Stop();
