@@ -97,6 +97,22 @@ public class Highway : MonoBehaviourHelper {
         }
 	}
 
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.name == "Player")
+        {
+            CharacterControl.InHighwayTrigger = true;
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.name == "Player")
+        {
+            CharacterControl.InHighwayTrigger = false;
+        }
+    }
+
     public void Move(float amount)
     {
         

@@ -118,6 +118,8 @@ public class PuzzleTests : GameTest
         road.MovementXLow = -1f;
         road.MovementXHigh = 1f;
         road.HintObjects = new GameObject[6];
+        Trigger(g.gameObject, 2f);
+        g.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, -2f);
         for (int i = 0; i < 6; i++)
         {
             road.HintObjects[i] = Engine.MakePrefab(Make("Hint" + i));
@@ -234,12 +236,10 @@ public class PuzzleTests : GameTest
         HighwayEnding end = (HighwayEnding)g.EndingObj;
         Transform slot = g.Openables[0].transform.parent;
         float z = slot.position.z;
-        ThirdPersonUserControl control = scene.Player.GetComponent<ThirdPersonUserControl>();
-        control.InHighwayTrigger = true;
+        scene.Place(g.transform.position - new Vector3(0f, 0f, 2f));
         Drag(1f, 3);
         Assert.True(slot.position.z > z);
         scene.Stick.OnPointerUp(null);
-        control.InHighwayTrigger = false;
         foreach (OpenableObject door in g.Openables)
         {
             Use(door);
@@ -262,7 +262,7 @@ public class PuzzleTests : GameTest
         EventGround g = Play(HighwayStage());
         Transform slot = g.Openables[3].transform.parent;
         float z = slot.position.z;
-        scene.Player.GetComponent<ThirdPersonUserControl>().InHighwayTrigger = true;
+        scene.Place(g.transform.position - new Vector3(0f, 0f, 2f));
         Drag(1f, 60);
         float top = slot.position.z - z;
         Drag(1f, 30);
