@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
     }
 
-    public enum KeyCode { None, Space, A, D, LeftArrow, RightArrow, Alpha0, Alpha1, Alpha2, Alpha3, Return, Escape, W, S, E }
+    public enum KeyCode { None, Space, A, D, W, LeftArrow, RightArrow }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 

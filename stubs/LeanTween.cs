@@ -9,14 +9,7 @@ public enum LeanTweenType
     linear,
     easeInQuad, easeOutQuad, easeInOutQuad,
     easeInCubic, easeOutCubic, easeInOutCubic,
-    easeInQuart, easeOutQuart, easeInOutQuart,
-    easeInQuint, easeOutQuint, easeInOutQuint,
     easeInSine, easeOutSine, easeInOutSine,
-    easeInExpo, easeOutExpo, easeInOutExpo,
-    easeInCirc, easeOutCirc, easeInOutCirc,
-    easeInBack, easeOutBack, easeInOutBack,
-    easeInElastic, easeOutElastic, easeInOutElastic,
-    easeInBounce, easeOutBounce, easeInOutBounce,
 }
 
 public class LTDescr
@@ -239,44 +232,9 @@ public static class LeanTween
             case LeanTweenType.easeInCubic: return In(t, 3);
             case LeanTweenType.easeOutCubic: return Out(t, 3);
             case LeanTweenType.easeInOutCubic: return InOut(t, 3);
-            case LeanTweenType.easeInQuart: return In(t, 4);
-            case LeanTweenType.easeOutQuart: return Out(t, 4);
-            case LeanTweenType.easeInOutQuart: return InOut(t, 4);
-            case LeanTweenType.easeInQuint: return In(t, 5);
-            case LeanTweenType.easeOutQuint: return Out(t, 5);
-            case LeanTweenType.easeInOutQuint: return InOut(t, 5);
             case LeanTweenType.easeInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
             case LeanTweenType.easeOutSine: return MathF.Sin(t * MathF.PI / 2f);
             case LeanTweenType.easeInOutSine: return (1f - MathF.Cos(t * MathF.PI)) / 2f;
-            case LeanTweenType.easeInExpo: return t <= 0f ? 0f : MathF.Pow(2f, 10f * t - 10f);
-            case LeanTweenType.easeOutExpo: return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
-            case LeanTweenType.easeInOutExpo:
-                return t <= 0f ? 0f : t >= 1f ? 1f : t < 0.5f ? MathF.Pow(2f, 20f * t - 10f) / 2f : (2f - MathF.Pow(2f, -20f * t + 10f)) / 2f;
-            case LeanTweenType.easeInCirc: return 1f - MathF.Sqrt(1f - t * t);
-            case LeanTweenType.easeOutCirc: return MathF.Sqrt(1f - (t - 1f) * (t - 1f));
-            case LeanTweenType.easeInOutCirc:
-                return t < 0.5f ? (1f - MathF.Sqrt(1f - 4f * t * t)) / 2f : (MathF.Sqrt(1f - MathF.Pow(-2f * t + 2f, 2f)) + 1f) / 2f;
-            case LeanTweenType.easeInBack: return BackIn(t);
-            case LeanTweenType.easeOutBack: return 1f - BackIn(1f - t);
-            case LeanTweenType.easeInOutBack:
-                {
-                    const float s = 1.70158f * 1.525f;
-                    return t < 0.5f
-                        ? MathF.Pow(2f * t, 2f) * ((s + 1f) * 2f * t - s) / 2f
-                        : (MathF.Pow(2f * t - 2f, 2f) * ((s + 1f) * (2f * t - 2f) + s) + 2f) / 2f;
-                }
-            case LeanTweenType.easeInElastic: return 1f - ElasticOut(1f - t);
-            case LeanTweenType.easeOutElastic: return ElasticOut(t);
-            case LeanTweenType.easeInOutElastic:
-                {
-                    if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-                    float w = MathF.Sin((20f * t - 11.125f) * (2f * MathF.PI / 4.5f));
-                    return t < 0.5f ? -MathF.Pow(2f, 20f * t - 10f) * w / 2f : MathF.Pow(2f, -20f * t + 10f) * w / 2f + 1f;
-                }
-            case LeanTweenType.easeInBounce: return 1f - BounceOut(1f - t);
-            case LeanTweenType.easeOutBounce: return BounceOut(t);
-            case LeanTweenType.easeInOutBounce:
-                return t < 0.5f ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
             default: return t;
         }
     }
@@ -284,26 +242,4 @@ public static class LeanTween
     static float In(float t, int p) => MathF.Pow(t, p);
     static float Out(float t, int p) => 1f - MathF.Pow(1f - t, p);
     static float InOut(float t, int p) => t < 0.5f ? MathF.Pow(2f * t, p) / 2f : 1f - MathF.Pow(2f - 2f * t, p) / 2f;
-
-    static float BackIn(float t)
-    {
-        const float s = 1.70158f;
-        return t * t * ((s + 1f) * t - s);
-    }
-
-    static float ElasticOut(float t)
-    {
-        if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-        return MathF.Pow(2f, -10f * t) * MathF.Sin((10f * t - 0.75f) * (2f * MathF.PI / 3f)) + 1f;
-    }
-
-    static float BounceOut(float t)
-    {
-        const float n = 7.5625f, d = 2.75f;
-        if (t < 1f / d) return n * t * t;
-        if (t < 2f / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
-        if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
-        t -= 2.625f / d;
-        return n * t * t + 0.984375f;
-    }
 }
