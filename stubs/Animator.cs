@@ -6,14 +6,14 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        readonly string state;
         readonly float time;
 
-        internal AnimatorStateInfo(string state, float time) { this.state = state; this.time = time; }
+        internal AnimatorStateInfo(float time) { this.time = time; }
 
         public float length => 1f;
         public float normalizedTime => time / length;
-        public bool IsName(string name) => !string.IsNullOrEmpty(state) && (name == state || name == "Base Layer." + state);
+        // No controller stands behind the stand-in, so no named state is ever playing.
+        public bool IsName(string name) => false;
     }
 
     public class Animator : Behaviour
@@ -21,7 +21,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, float> dampSpeeds = new Dictionary<string, float>();
-        [NonSerialized] string state = "";
         [NonSerialized] float stateTime;
 
         public float speed { get; set; } = 1f;
@@ -50,14 +49,7 @@ namespace UnityEngine
             dampSpeeds[name] = vel;
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            if (!float.IsNegativeInfinity(normalizedTime)) stateTime = normalizedTime;
-            else if (stateName != state) stateTime = 0f;
-            state = stateName;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state, stateTime); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateTime); }
 
         internal override void EngineFrame(float dt) { if (enabled) stateTime += dt * speed; }
     }

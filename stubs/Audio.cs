@@ -22,7 +22,6 @@ namespace UnityEngine
         [NonSerialized] float _time, delay;
         [NonSerialized] bool playing, paused, seeked;
 
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float pitch { get; set; } = 1f;
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
@@ -73,9 +72,7 @@ namespace UnityEngine
                 delay = 0f;
             }
             _time += dt * Math.Abs(pitch);
-            if (_time < _clip.length) return;
-            if (loop && _clip.length > 0f) _time %= _clip.length;
-            else Stop();
+            if (_time >= _clip.length) Stop();
         }
     }
 }

@@ -15,14 +15,9 @@ namespace UnityEngine
 
     public enum KeyCode { None, Space, A, D, W, LeftArrow, RightArrow }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -39,12 +34,10 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
         internal static void Reset() { SetResolution(1920, 1080, true); }
     }
@@ -63,13 +56,9 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, object> store = new Dictionary<string, object>();
+        internal static readonly Dictionary<string, int> store = new Dictionary<string, int>();
         public static void SetInt(string key, int value) { store[key] = value; }
-        public static void SetFloat(string key, float value) { store[key] = value; }
-        public static void SetString(string key, string value) { store[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return store.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return store.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return store.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static int GetInt(string key, int defaultValue = 0) { return store.TryGetValue(key, out int v) ? v : defaultValue; }
         public static bool HasKey(string key) { return store.ContainsKey(key); }
         public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }

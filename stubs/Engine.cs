@@ -15,7 +15,7 @@ namespace StandIn
         public static readonly List<Exception> Errors = new List<Exception>();
         public static readonly List<Touch> Touches = new List<Touch>();
         public static Vector3 MousePosition;
-        public static int Frame { get; private set; }
+        static int Frame;
 
         internal static double time, levelLoadTime;
         internal static int sceneIndex, pendingScene = -1;
@@ -329,7 +329,7 @@ namespace StandIn
 
         static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            GameObject go = new GameObject(source._name, true) { tag = source.tag, layer = source.layer };
+            GameObject go = new GameObject(source._name, true) { tag = source.tag };
             go.SetActiveRaw(source.activeSelf);
             map[source] = go;
             foreach (Component c in source.components)

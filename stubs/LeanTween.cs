@@ -124,7 +124,7 @@ public static class LeanTween
         return Add(gameObject, time, () =>
         {
             Vector3 a = tr.position;
-            return t => tr.position = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+            return t => tr.position = Vector3.Lerp(a, to, t);
         });
     }
 
@@ -177,7 +177,7 @@ public static class LeanTween
         {
             Vector3 e = tr.localEulerAngles;
             Vector3 a = new Vector3(Near(e.x, to.x), Near(e.y, to.y), Near(e.z, to.z));
-            return t => tr.localEulerAngles = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+            return t => tr.localEulerAngles = Vector3.Lerp(a, to, t);
         });
     }
 
@@ -187,7 +187,7 @@ public static class LeanTween
         return Add(gameObject, time, () =>
         {
             Vector3 a = tr.localScale;
-            return t => tr.localScale = new Vector3(Lerp(a.x, to.x, t), Lerp(a.y, to.y, t), Lerp(a.z, to.z, t));
+            return t => tr.localScale = Vector3.Lerp(a, to, t);
         });
     }
 
@@ -211,7 +211,7 @@ public static class LeanTween
             Text text = rectTransform.GetComponent<Text>();
             if (text == null) return t => { };
             Color a = text.color;
-            return t => text.color = new Color(Lerp(a.r, to.r, t), Lerp(a.g, to.g, t), Lerp(a.b, to.b, t), Lerp(a.a, to.a, t));
+            return t => text.color = Color.Lerp(a, to, t);
         });
     }
 

@@ -68,7 +68,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [field: NonSerialized] public Vector3 velocity { get; set; }
-        public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
@@ -78,9 +77,9 @@ namespace UnityEngine
             if (isKinematic || !gameObject.activeInHierarchy) return;
             switch (mode)
             {
-                case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / mass); break;
+                case ForceMode.Force: velocity += force * Time.fixedDeltaTime; break;
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
+                case ForceMode.Impulse: velocity += force; break;
                 default: velocity += force; break;
             }
         }
@@ -109,7 +108,7 @@ namespace UnityEngine
     {
         static readonly List<(Collider a, Collider b)> pairs = new List<(Collider a, Collider b)>();
 
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity => new Vector3(0f, -9.81f, 0f);
 
         static Collider[] Live() { return Engine.Components<Collider>().Where(c => c.enabled).ToArray(); }
 
@@ -205,7 +204,6 @@ namespace UnityEngine
         internal static void ResetState()
         {
             pairs.Clear();
-            gravity = new Vector3(0f, -9.81f, 0f);
         }
     }
 }

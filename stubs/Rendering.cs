@@ -19,7 +19,7 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public DepthTextureMode depthTextureMode { get; set; }
 
-        public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
