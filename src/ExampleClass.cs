@@ -8,6 +8,7 @@ public class ExampleClass : MonoBehaviour {
     public float yOrg;
     public float scale = 1.0F;
     private Texture2D noiseTex;
+    private Color[] pix;
     private Renderer rend;
 
     // Use this for initialization
@@ -15,6 +16,7 @@ public class ExampleClass : MonoBehaviour {
         rend = GetComponent<Renderer>();
         // The size is fixed here, so later changes to pixWidth or pixHeight have no effect.
         noiseTex = new Texture2D(pixWidth, pixHeight);
+        pix = new Color[noiseTex.width * noiseTex.height];
 
         rend.material.mainTexture = noiseTex;
     }
@@ -31,11 +33,11 @@ public class ExampleClass : MonoBehaviour {
                 float xCoord = xOrg + x / noiseTex.width * scale;
                 float yCoord = yOrg + y / noiseTex.height * scale;
                 float sample = Mathf.PerlinNoise(xCoord, yCoord);
-
-
-                
+                pix[(int)y * noiseTex.width + (int)x] = new Color(sample, sample, sample);
             }
         }
+        noiseTex.SetPixels(pix);
+        noiseTex.Apply();
     }
 	// Update is called once per frame
 	void Update () {

@@ -71,17 +71,15 @@ public class Highway : MonoBehaviourHelper {
                 ActivateDoors();
             }
 
-            // The step that reaches a limit is clamped and not applied to the doors. With a high
-            // limit of 1 and steps of 0.125, the eighth step is skipped.
             if (MovementX >= MovementXHigh)
             {
+                CalculatedVal -= MovementX - MovementXHigh;
                 MovementX = MovementXHigh;
-                return;
             }
             else if(MovementX <= MovementXLow)
             {
+                CalculatedVal -= MovementX - MovementXLow;
                 MovementX = MovementXLow;
-                return;
             }
 
             foreach(var openable in GroundOwner.Openables)

@@ -50,7 +50,11 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        Color[] pixels;
+        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
+        public void Apply() { } // nothing is uploaded: the pixels stay readable here
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
     }
 
     public class Material : Object

@@ -93,7 +93,7 @@ public class EffectTests : GameTest
         Assert.Equal(DepthTextureMode.Depth, cam.depthTextureMode);
     }
 
-    [Fact] // ExampleClass: the renderer's material shows a new pixWidth × pixHeight noise texture.
+    [Fact] // ExampleClass: the renderer's material shows a new pixWidth × pixHeight Perlin noise texture.
     public void NoiseTextureOnMaterial()
     {
         GameObject quad = GameObject.CreatePrimitive(PrimitiveType.Quad);
@@ -102,9 +102,16 @@ public class EffectTests : GameTest
         ExampleClass noise = quad.AddComponent<ExampleClass>();
         noise.pixWidth = 64;
         noise.pixHeight = 32;
+        noise.xOrg = 3f;
+        noise.yOrg = 5f;
+        noise.scale = 4f;
         Engine.Run(0.1f);
-        Texture tex = rend.material.mainTexture;
+        Texture2D tex = (Texture2D)rend.material.mainTexture;
         Assert.Equal((64, 32), (tex.width, tex.height));
+        float sample = Mathf.PerlinNoise(3f + 10f / 64f * 4f, 5f + 7f / 32f * 4f);
+        Assert.Equal(new Color(sample, sample, sample), tex.GetPixel(10, 7));
+        sample = Mathf.PerlinNoise(3f + 63f / 64f * 4f, 5f);
+        Assert.Equal(new Color(sample, sample, sample), tex.GetPixel(63, 0));
     }
 
     [Fact] // gravity: 4 s after Start and every 4 s after, the body is pushed up by 900 (ForceMode.Force).

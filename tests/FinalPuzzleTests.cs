@@ -111,7 +111,7 @@ public class FinalPuzzleTests : GameTest
     }
 
     [Fact]
-    public void DividedWorld_DividerPassingLanternShutsGateAndDimsItSoEndDoesNotStart()
+    public void DividedWorld_DividerPassingLanternShutsGateAndDimsItSoEndStartsOnlyOnceRelit()
     {
         ForestScene scene = LitDividedWorld(out EventGround stage, out DividedWorldLantern lantern);
         scene.Place(stage.transform.position + new Vector3(-3f, 0f, 8f));
@@ -127,6 +127,14 @@ public class FinalPuzzleTests : GameTest
         Assert.False(stage.IsEndingReady);
         Assert.False(end.DoorAnim.GetBool("Open"));
         Assert.True(end.GateBlocker.activeSelf);
+
+        Use(scene.Player, lantern);
+        Engine.Run(0.5f);
+        Assert.True(lantern.Lighted);
+        Assert.True(lantern.DoorAnim.GetBool("Open"));
+        scene.Place(end.transform.position);
+        Engine.Run(1f);
+        Assert.True(stage.IsEndingReady);
     }
 
     [Fact]

@@ -115,8 +115,8 @@ public class PuzzleTests : GameTest
         EventGround g = Ground();
         Highway road = g.gameObject.AddComponent<Highway>();
         road.GroundOwner = g;
-        road.MovementXLow = -1f;
-        road.MovementXHigh = 1f;
+        road.MovementXLow = -0.5f;
+        road.MovementXHigh = 1.25f;
         road.HintObjects = new GameObject[6];
         Trigger(g.gameObject, 2f);
         g.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, -2f);
@@ -263,16 +263,13 @@ public class PuzzleTests : GameTest
         Transform slot = g.Openables[3].transform.parent;
         float z = slot.position.z;
         scene.Place(g.transform.position - new Vector3(0f, 0f, 2f));
-        Drag(1f, 60);
-        float top = slot.position.z - z;
-        Drag(1f, 30);
-        Assert.Equal(top, slot.position.z - z);
-        Drag(-1f, 120);
-        float bottom = slot.position.z - z;
-        Drag(-1f, 30);
-        Assert.Equal(bottom, slot.position.z - z);
-        Assert.InRange(top, 0.5f, 1f);
-        Assert.InRange(top - bottom, 1.5f, 2f);
+        for (int swing = 0; swing < 4; swing++)
+        {
+            Drag(swing % 2 == 0 ? 0.3f : 1f, 90);
+            Assert.Equal(1.25f, slot.position.z - z, 3);
+            Drag(swing % 2 == 0 ? -1f : -0.7f, 90);
+            Assert.Equal(-0.5f, slot.position.z - z, 3);
+        }
     }
 
     [Fact]
