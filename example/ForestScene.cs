@@ -45,6 +45,14 @@ public class ForestScene
         return Make(name, null, typeof(Image)).AddComponent<ScreenFader>();
     }
 
+    /// <summary>The rating prompt: an active holder whose panel, its first child, starts hidden.</summary>
+    public static GameObject RatePanel()
+    {
+        GameObject panel = Make("Panel", Make("RateBox").AddComponent<PaperPlaneTools.RateBoxPrefabScript>().transform);
+        panel.SetActive(false);
+        return panel;
+    }
+
     /// <summary>Builds the scene; stages are laid from cell (0, 2) on, two cells apart, the first a DoorStage2 row.</summary>
     public static ForestScene Build(params GameObject[] extraStages)
     {

@@ -1,5 +1,4 @@
 using System.Linq;
-using PaperPlaneTools;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,6 +8,7 @@ using Xunit;
 public class PuzzleTests : GameTest
 {
     ForestScene scene;
+    GameObject ratePanel;
 
     static GameObject Make(string name, Transform parent = null, params System.Type[] types) => ForestScene.Make(name, parent, types);
 
@@ -61,7 +61,7 @@ public class PuzzleTests : GameTest
         scene = ForestScene.Build(Engine.MakePrefab(g.gameObject), ForestScene.DoorRowStage("Stage2", 2));
         scene.GlobalLight.gameObject.AddComponent<Animator>();
         scene.Audio.BGMs = scene.Audio.BGMs.Append(ForestScene.Clip("secretarea_loop")).ToArray();
-        Make("RateBox").AddComponent<RateBoxPrefabScript>();
+        ratePanel = ForestScene.RatePanel();
         Engine.Step(Frame);
         return scene.ReachStage();
     }
@@ -300,8 +300,10 @@ public class PuzzleTests : GameTest
         scene.Place(end.transform.position);
         Engine.Run(1f);
         Assert.True(end.EventGirl.activeSelf);
+        Assert.False(ratePanel.activeSelf);
         Engine.Run(5f);
         Assert.Equal(2, scene.State.CurrentMapID);
+        Assert.True(ratePanel.activeSelf);
     }
 
     [Fact]

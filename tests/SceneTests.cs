@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using PaperPlaneTools;
 using StandIn;
 using Xunit;
 using static ForestScene;
@@ -274,7 +273,7 @@ public class SceneTests : GameTest
         PlayerPrefs.SetInt("SavedProgress", 2);
         GameObject music = Make("EndingMusic", null, typeof(AudioSource));
         music.AddComponent<MusicPlayerEnding>();
-        RateBoxPrefabScript rate = Make("RateBox").AddComponent<RateBoxPrefabScript>();
+        GameObject ratePanel = RatePanel();
         CreditController credits = Make("Credits", null, typeof(AudioSource)).AddComponent<CreditController>();
         credits.GetComponent<AudioSource>().clip = AudioClip.Create("credits", 44100 * 60, 1, 44100, false);
         credits.fader = Fader("Fader");
@@ -295,10 +294,11 @@ public class SceneTests : GameTest
         Assert.True(credits.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(1f, credits.texts[0].alpha);
         Assert.Equal(0f, credits.texts[1].alpha);
+        Assert.False(ratePanel.activeSelf);
         Engine.Run(12f);
         Assert.Equal(0f, credits.texts[0].alpha, 2);
         Assert.Equal(1f, credits.texts[1].alpha);
-        Assert.True(rate.gameObject.activeSelf);
+        Assert.True(ratePanel.activeSelf);
 
         Engine.Run(14f);
         Assert.Equal(1f, credits.fader.GetComponent<Image>().color.a, 2);
