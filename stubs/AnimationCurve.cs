@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         public float time { get; set; }
         public float value { get; set; }
-        public float inTangent { get; set; }
-        public float outTangent { get; set; }
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -33,10 +31,9 @@ namespace UnityEngine
             Keyframe a = k[i], b = k[i + 1];
             float dt = b.time - a.time;
             if (dt <= 0f) return b.value;
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
-            float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-            float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
-            return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * m1;
+            // Flat tangents at every key: the value eases out of one key and into the next.
+            float t = (time - a.time) / dt, s = t * t * (3f - 2f * t);
+            return a.value + (b.value - a.value) * s;
         }
     }
 }

@@ -37,16 +37,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
             floats.TryGetValue(name, out float current);
-            dampSpeeds.TryGetValue(name, out float vel);
-            if (deltaTime <= 0f) return;
-            float smooth = Math.Max(0.0001f, dampTime), omega = 2f / smooth, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - value, temp = (vel + omega * change) * deltaTime;
-            vel = (vel - omega * temp) * exp;
-            float output = value + (change + temp) * exp;
-            if (value - current > 0f == output > value) { output = value; vel = 0f; }
-            floats[name] = output;
-            dampSpeeds[name] = vel;
+            dampSpeeds.TryGetValue(name, out float velocity);
+            floats[name] = Mathf.Spring(current, value, ref velocity, dampTime, deltaTime);
+            dampSpeeds[name] = velocity;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateTime); }

@@ -22,7 +22,6 @@ namespace UnityEngine
         [NonSerialized] float _time, delay;
         [NonSerialized] bool playing, paused, seeked;
 
-        public bool playOnAwake { get; set; } = true;
         public float pitch { get; set; } = 1f;
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
 
@@ -56,7 +55,8 @@ namespace UnityEngine
 
         public void Pause() { if (playing) paused = true; }
 
-        void OnEnable() { if (playOnAwake && _clip != null) Play(); }
+        // As with Play On Awake set, a source with a clip plays when it is enabled.
+        void OnEnable() { if (_clip != null) Play(); }
 
         void OnDisable() { Stop(); }
 

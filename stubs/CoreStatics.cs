@@ -44,8 +44,7 @@ namespace UnityEngine
 
     public struct RangeInt
     {
-        public int start, length;
-        public RangeInt(int start, int length) { this.start = start; this.length = length; }
+        public RangeInt(int start, int length) { } // nothing reads the range
     }
 
     public static class Application
@@ -67,9 +66,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message, Object context = null) { Console.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception exception)
         {
             Console.Error.WriteLine(exception);
@@ -85,7 +82,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

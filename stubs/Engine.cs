@@ -263,8 +263,7 @@ namespace StandIn
             if (m == null) return;
             try
             {
-                object r = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (r is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
+                m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
         }
@@ -405,7 +404,6 @@ namespace StandIn
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Coroutine co = new Coroutine { owner = owner, routine = routine };
-            co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -423,27 +421,21 @@ namespace StandIn
             {
                 if (co.done) continue;
                 if (co.owner == null || !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); continue; }
-                if (co.waitFor != null ? !co.waitFor.done : (co.resumeFrame > Frame || co.resumeTime > time + 1e-6)) continue;
-                co.waitFor = null;
+                if (co.resumeFrame > Frame || co.resumeTime > time + 1e-6) continue;
                 Advance(co);
             }
         }
 
         static void Advance(Coroutine co)
         {
-            while (co.stack.Count > 0)
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception ex) { Debug.LogException(ex); more = false; }
+            if (more)
             {
-                IEnumerator top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception ex) { Debug.LogException(ex); more = false; co.stack.Clear(); break; }
-                if (!more) { co.stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.resumeFrame = Frame + 1;
                 co.resumeTime = 0;
-                if (y is WaitForSeconds w) { co.resumeFrame = 0; co.resumeTime = time + w.seconds; }
-                else if (y is Coroutine other) co.waitFor = other;
+                if (co.routine.Current is WaitForSeconds w) { co.resumeFrame = 0; co.resumeTime = time + w.seconds; }
                 return;
             }
             co.done = true;

@@ -8,8 +8,8 @@ public enum LeanTweenType
 {
     linear,
     easeInQuad, easeOutQuad, easeInOutQuad,
-    easeInCubic, easeOutCubic, easeInOutCubic,
-    easeInSine, easeOutSine, easeInOutSine,
+    easeOutCubic,
+    easeInSine,
 }
 
 public class LTDescr
@@ -118,78 +118,40 @@ public static class LeanTween
     public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
         => value(gameObject, from, to, time).setOnUpdate(callOnUpdate);
 
-    public static LTDescr move(GameObject gameObject, Vector3 to, float time)
+    // Tweens one vector of the object's transform from its value at the start toward the end that
+    // aim makes of it; angles start within half a turn of their end.
+    static LTDescr Tween(GameObject gameObject, float time, Func<Transform, Vector3> get, Action<Transform, Vector3> set,
+        Func<Vector3, Vector3> aim, bool angles = false)
     {
         Transform tr = gameObject.transform;
         return Add(gameObject, time, () =>
         {
-            Vector3 a = tr.position;
-            return t => tr.position = Vector3.Lerp(a, to, t);
+            Vector3 a = get(tr), b = aim(a);
+            if (angles) a = new Vector3(Near(a.x, b.x), Near(a.y, b.y), Near(a.z, b.z));
+            return t => set(tr, Vector3.Lerp(a, b, t));
         });
     }
+
+    public static LTDescr move(GameObject gameObject, Vector3 to, float time)
+        => Tween(gameObject, time, tr => tr.position, (tr, v) => tr.position = v, a => to);
 
     public static LTDescr moveY(GameObject gameObject, float to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            float a = tr.position.y;
-            return t => { Vector3 p = tr.position; tr.position = new Vector3(p.x, Lerp(a, to, t), p.z); };
-        });
-    }
+        => Tween(gameObject, time, tr => tr.position, (tr, v) => tr.position = v, a => new Vector3(a.x, to, a.z));
 
     public static LTDescr moveZ(GameObject gameObject, float to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            float a = tr.position.z;
-            return t => { Vector3 p = tr.position; tr.position = new Vector3(p.x, p.y, Lerp(a, to, t)); };
-        });
-    }
+        => Tween(gameObject, time, tr => tr.position, (tr, v) => tr.position = v, a => new Vector3(a.x, a.y, to));
 
     public static LTDescr rotateX(GameObject gameObject, float to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            Vector3 e = tr.eulerAngles;
-            float a = Near(e.x, to);
-            return t => tr.eulerAngles = new Vector3(Lerp(a, to, t), e.y, e.z);
-        });
-    }
+        => Tween(gameObject, time, tr => tr.eulerAngles, (tr, v) => tr.eulerAngles = v, a => new Vector3(to, a.y, a.z), true);
 
     public static LTDescr rotateY(GameObject gameObject, float to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            Vector3 e = tr.eulerAngles;
-            float a = Near(e.y, to);
-            return t => tr.eulerAngles = new Vector3(e.x, Lerp(a, to, t), e.z);
-        });
-    }
+        => Tween(gameObject, time, tr => tr.eulerAngles, (tr, v) => tr.eulerAngles = v, a => new Vector3(a.x, to, a.z), true);
 
     public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            Vector3 e = tr.localEulerAngles;
-            Vector3 a = new Vector3(Near(e.x, to.x), Near(e.y, to.y), Near(e.z, to.z));
-            return t => tr.localEulerAngles = Vector3.Lerp(a, to, t);
-        });
-    }
+        => Tween(gameObject, time, tr => tr.localEulerAngles, (tr, v) => tr.localEulerAngles = v, a => to, true);
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
-    {
-        Transform tr = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            Vector3 a = tr.localScale;
-            return t => tr.localScale = Vector3.Lerp(a, to, t);
-        });
-    }
+        => Tween(gameObject, time, tr => tr.localScale, (tr, v) => tr.localScale = v, a => to);
 
     // Fades the colour alpha of the object's TextMesh.
     public static LTDescr alpha(GameObject gameObject, float to, float time)
@@ -229,12 +191,8 @@ public static class LeanTween
             case LeanTweenType.easeInQuad: return In(t, 2);
             case LeanTweenType.easeOutQuad: return Out(t, 2);
             case LeanTweenType.easeInOutQuad: return InOut(t, 2);
-            case LeanTweenType.easeInCubic: return In(t, 3);
             case LeanTweenType.easeOutCubic: return Out(t, 3);
-            case LeanTweenType.easeInOutCubic: return InOut(t, 3);
             case LeanTweenType.easeInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-            case LeanTweenType.easeOutSine: return MathF.Sin(t * MathF.PI / 2f);
-            case LeanTweenType.easeInOutSine: return (1f - MathF.Cos(t * MathF.PI)) / 2f;
             default: return t;
         }
     }

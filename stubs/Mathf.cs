@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
         public static readonly float Epsilon = float.Epsilon;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
@@ -16,8 +15,6 @@ namespace UnityEngine
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
@@ -25,6 +22,23 @@ namespace UnityEngine
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+
+        // One step of a critically damped spring that settles on target in about smoothTime: the exact
+        // solution of the spring over deltaTime. A step that would reach or pass the target ends on
+        // it, at rest.
+        internal static float Spring(float current, float target, ref float velocity, float smoothTime, float deltaTime)
+        {
+            if (deltaTime <= 0f) return current;
+            double rate = 2.0 / Math.Max(smoothTime, 1e-4f), offset = current - target, lead = velocity + rate * offset;
+            double decay = Math.Exp(-rate * deltaTime), next = (offset + lead * deltaTime) * decay;
+            if (offset != 0.0 && next * offset <= 0.0)
+            {
+                velocity = 0f;
+                return target;
+            }
+            velocity = (float)((velocity - rate * lead * deltaTime) * decay);
+            return target + (float)next;
+        }
 
         static readonly int[] perm = BuildPerm();
         static int[] BuildPerm()
@@ -69,7 +83,6 @@ namespace UnityEngine
         const int DefaultSeed = 0;
         static System.Random rng = new System.Random(DefaultSeed);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         internal static void ResetState() { rng = new System.Random(DefaultSeed); }
 
         public static float value => rng.Next(0, 16777217) / 16777216f;

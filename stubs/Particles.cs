@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
+    public enum ParticleSystemCurveMode { Constant = 0, TwoConstants = 3 }
 
     public class ParticleSystem : Component
     {
@@ -14,8 +14,6 @@ namespace UnityEngine
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public float constant { get { return constantMax; } set { constantMax = value; } }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve { constant = constant }; }
 
             internal float Pick(System.Random rng)
             {

@@ -6,10 +6,10 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
+    public enum RigidbodyConstraints { FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
 
     public class Collider : Component
     {
@@ -40,29 +40,19 @@ namespace UnityEngine
         internal override Vector3 LocalSize => size;
     }
 
+    // A sphere of radius 0.5, the default, at the object's origin.
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize => Vector3.one * (radius * 2f);
+        internal override Vector3 LocalSize => Vector3.one;
     }
 
     public class CapsuleCollider : Collider
     {
+        // Upright, of the default radius 0.5.
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
         internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize
-        {
-            get
-            {
-                float d = radius * 2f, h = Math.Max(height, d);
-                return new Vector3(direction == 0 ? h : d, direction == 1 ? h : d, direction == 2 ? h : d);
-            }
-        }
+        internal override Vector3 LocalSize => new Vector3(1f, Math.Max(height, 1f), 1f);
     }
 
     public class Rigidbody : Component
@@ -75,13 +65,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic || !gameObject.activeInHierarchy) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force; break;
-                default: velocity += force; break;
-            }
+            velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime : force;
         }
     }
 

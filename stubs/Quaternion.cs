@@ -27,8 +27,8 @@ namespace UnityEngine
 
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return dot > 0.999999f ? 0f : (float)System.Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+            // Rounding can take |dot| of equal rotations a little past 1, where acos has no value.
+            return (float)(Math.Acos(Math.Min(Math.Abs((double)Dot(a, b)), 1.0)) * 2.0 * Mathf.Rad2Deg);
         }
 
         public static Quaternion Inverse(Quaternion q)

@@ -12,18 +12,18 @@ namespace UnityEngine.Rendering
 namespace UnityEngine
 {
     [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1 }
+    public enum DepthTextureMode { Depth = 1 }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
+        const float FieldOfView = 60f;
         public DepthTextureMode depthTextureMode { get; set; }
 
         public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float halfH = position.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = position.z * (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfW = halfH * Screen.width / Screen.height;
             float x = (2f * position.x / Screen.width - 1f) * halfW, y = (2f * position.y / Screen.height - 1f) * halfH;
             return transform.position + transform.right * x + transform.up * y + transform.forward * position.z;
@@ -63,7 +63,7 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
-        public Shader shader { get; set; }
+        readonly Shader shader;
 
         public Material(Shader shader) { this.shader = shader; }
 
