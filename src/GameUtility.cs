@@ -26,14 +26,10 @@ public static class GameUtility
     /// </summary>
     public static IEnumerator LookAtInteraction(GameObject target, float speed, GameObject character)
     {
-        while (target && character)
+        while (true)
         {
             Vector3 direction = target.transform.position - character.transform.position;
             direction.y = 0f;
-            if (direction == Vector3.zero)
-            {
-                yield break;
-            }
             Quaternion goal = Quaternion.LookRotation(direction);
             if (Quaternion.Angle(character.transform.rotation, goal) < 1f)
             {
@@ -73,10 +69,7 @@ public static class GameUtility
             time += Time.deltaTime * damping;
             foreach (Light light in lights)
             {
-                if (light)
-                {
-                    light.intensity = Mathf.Lerp(0f, intensity, time);
-                }
+                light.intensity = Mathf.Lerp(0f, intensity, time);
             }
             yield return null;
         }
@@ -85,10 +78,6 @@ public static class GameUtility
     static IEnumerator DisappearLight(GameObject obj, float damping, bool check)
     {
         Light light = obj.GetComponentInChildren<Light>(true);
-        if (!light)
-        {
-            yield break;
-        }
         float start = light.intensity;
         float time = 0f;
         while (time < 1f)

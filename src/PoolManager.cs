@@ -12,11 +12,8 @@ public class PoolManager : MonoBehaviourHelper
     {
         for (int i = 0; i < Prefabs.Length; i++)
         {
-            if (Prefabs[i])
-            {
-                Vector3 position = EventData.GetEventWorldPosition(GlobalPuzzleData.EventInfos[i].Coord);
-                Instantiate(Prefabs[i], position, Quaternion.identity);
-            }
+            Vector3 position = EventData.GetEventWorldPosition(GlobalPuzzleData.EventInfos[i].Coord);
+            Instantiate(Prefabs[i], position, Quaternion.identity);
         }
     }
 }

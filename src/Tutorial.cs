@@ -33,9 +33,18 @@ public class Tutorial : MonoBehaviour
     void Update()
     {
         // A key counts only while its hint is fully shown.
-        if (showingDone00 && Input.GetKeyDown(key0)) Pressed0 = true;
-        if (showingDone01 && Input.GetKeyDown(key1)) Pressed1 = true;
-        if (showingDone02 && Input.GetKeyDown(key2)) Pressed2 = true;
+        if (showingDone00 && Input.GetKeyDown(key0))
+        {
+            Pressed0 = true;
+        }
+        if (showingDone01 && Input.GetKeyDown(key1))
+        {
+            Pressed1 = true;
+        }
+        if (showingDone02 && Input.GetKeyDown(key2))
+        {
+            Pressed2 = true;
+        }
         CheckTutorialActivation();
     }
     

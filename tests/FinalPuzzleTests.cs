@@ -62,6 +62,7 @@ public class FinalPuzzleTests : GameTest
         lamp.RealLight = ForestScene.Make("RealLight", lamp.transform).AddComponent<Light>();
         lamp.RealLight.intensity = 0f;
         lamp.DoorAnim = gate;
+        lamp.InteractionLookTarget = lamp.gameObject;
         lamp.DoorSound = gate.GetComponent<AudioSource>();
         stage.Interactibles = new InteractiveObject[] { lamp };
         ViewDivideManager divide = Trigger("DivideZone", root, 0f, 8f, 4f).AddComponent<ViewDivideManager>();
