@@ -187,10 +187,19 @@ public class ForestScene
         return State.CurrentEventStage;
     }
 
-    public void Press(KeyCode key)
+    public static void Press(KeyCode key)
     {
         Engine.Press(key);
         Engine.Step(1f / 30f);
         Engine.Release(key);
+    }
+
+    /// <summary>Stands the hero a step before the thing, presses Space and lets the game run on for wait seconds.</summary>
+    public static void Use(GameObject player, Component thing, float wait = 1f)
+    {
+        player.transform.position = thing.transform.position - Vector3.forward;
+        Engine.Run(0.2f);
+        Press(KeyCode.Space);
+        Engine.Run(wait);
     }
 }

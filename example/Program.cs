@@ -41,9 +41,7 @@ public static class Program
     static bool TryDoor(int id)
     {
         OpenableObject door = stage.Openables[id];
-        scene.Place(door.transform.position - new Vector3(0f, 0f, 1f));
-        Engine.Run(0.2f);
-        scene.Press(KeyCode.Space);
+        ForestScene.Use(scene.Player, door, 0f);
         bool opened = door.IsOpen;
         Engine.Run(1.5f);
         return opened;

@@ -20,13 +20,6 @@ public class ControlTests : GameTest
         }
     }
 
-    static void Key(KeyCode key)
-    {
-        Engine.Press(key);
-        Engine.Step(Frame);
-        Engine.Release(key);
-    }
-
     /// <summary>The stick turns the hero and sets its pace once input unlocks; the camera follows and tilts; the limits pull the hero back.</summary>
     [Fact]
     public void HeroControl()
@@ -282,10 +275,10 @@ public class ControlTests : GameTest
             Engine.Run(k == 0 ? 2.2f : 3.2f);
             Assert.Same(tutorial.UI_Pngs[k], image.texture);
             Assert.Equal(1f, image.color.a);
-            Key(keys[(k + 1) % 3]);
+            Press(keys[(k + 1) % 3]);
             Engine.Run(2.1f);
             Assert.Equal(1f, image.color.a);
-            Key(keys[k]);
+            Press(keys[k]);
             Engine.Run(2.1f);
             Assert.Equal(0f, image.color.a);
         }

@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using StandIn;
 using Xunit;
+using static ForestScene;
 
 public class FinalPuzzleTests : GameTest
 {
@@ -39,16 +40,6 @@ public class FinalPuzzleTests : GameTest
         ground = scene.ReachStage();
         Engine.Run(1f);
         return scene;
-    }
-
-    static void Use(GameObject player, Component target)
-    {
-        player.transform.position = target.transform.position - Vector3.forward;
-        Engine.Run(0.2f);
-        Engine.Press(KeyCode.Space);
-        Engine.Step(Frame);
-        Engine.Release(KeyCode.Space);
-        Engine.Run(0.6f);
     }
 
     static ForestScene LitDividedWorld(out EventGround ground, out DividedWorldLantern lantern)
@@ -239,7 +230,7 @@ public class FinalPuzzleTests : GameTest
         Engine.Run(2.1f);
         foreach (DoorFinalMirror door in doors)
         {
-            Use(player, door);
+            Use(player, door, 0.6f);
             Assert.True(door.IsOpen);
             Assert.Equal(0f, door.MemoryCard.material.GetFloat("_MultAlpha"));
         }

@@ -3,20 +3,13 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static ForestScene;
 
 public class JourneyTests : GameTest
 {
     static void Until(Func<bool> done)
     {
         for (int i = 0; i < 900 && !done(); i++) Engine.Step(Frame);
-    }
-
-    static void Use(ForestScene s, Component thing)
-    {
-        s.Place(thing.transform.position);
-        Engine.Run(0.2f);
-        s.Press(KeyCode.Space);
-        Engine.Run(1f);
     }
 
     static PropEnergy Prop(float x, float z)
@@ -41,7 +34,7 @@ public class JourneyTests : GameTest
 
     static void OpenRow(ForestScene s, EventGround stage)
     {
-        foreach (OpenableObject door in stage.Openables) Use(s, door);
+        foreach (OpenableObject door in stage.Openables) Use(s.Player, door);
         Engine.Run(3f);
         Assert.True(stage.IsEndingReady);
         Assert.Equal(4.2f, stage.EndingObj.GetComponentInChildren<Light>().intensity, 2);
@@ -140,7 +133,7 @@ public class JourneyTests : GameTest
         Engine.Run(0.6f);
         Assert.True(Glows(near));
         Assert.False(Glows(far));
-        Use(s, near);
+        Use(s.Player, near);
         Assert.Equal(1, s.GhostGirl.EnergyQuantity);
         Assert.True(s.GhostGirl.EnergyActivatedVFX.isPlaying);
         Assert.Equal("energyconsume", s.Audio.SFXAudioSource.clip.name);
@@ -154,14 +147,14 @@ public class JourneyTests : GameTest
         s.GhostGirl.MaxEnergyQuantity = 2;
         PropEnergy a = Prop(3f, 20f), b = Prop(-3f, 20f), c = Prop(0f, 24f);
         Until(() => GameUtility.AllowUserInput);
-        Use(s, a);
-        Use(s, a);
+        Use(s.Player, a);
+        Use(s.Player, a);
         Assert.Equal(1, s.GhostGirl.EnergyQuantity);
         Assert.True(Glows(c));
-        Use(s, b);
+        Use(s.Player, b);
         Assert.Equal(2, s.GhostGirl.EnergyQuantity);
         Assert.False(Glows(c));
-        Use(s, c);
+        Use(s.Player, c);
         Assert.Equal(2, s.GhostGirl.EnergyQuantity);
     }
 
@@ -170,12 +163,12 @@ public class JourneyTests : GameTest
     public void StoryDoorWithFullEnergyOpensAndGoesOn()
     {
         ForestScene s = StoryScene(out Story01 door, out PropEnergy prop);
-        Use(s, prop);
+        Use(s.Player, prop);
         s.Place(new Vector3(0f, 0f, 236f));
         Until(() => s.GhostGirl.GhostState == GhostMovement.State.Triggering);
         Assert.Equal(0.7f, s.GlobalLight.intensity);
 
-        Use(s, door);
+        Use(s.Player, door);
         Assert.Equal(0, s.GhostGirl.EnergyQuantity);
         Assert.False(s.GhostGirl.EnergyActivatedVFX.isPlaying);
         Assert.False(GameUtility.AllowUserInput);
@@ -200,7 +193,7 @@ public class JourneyTests : GameTest
         Assert.Equal(GhostMovement.State.Pointing, s.GhostGirl.GhostState);
         Assert.Null(s.State.CurrentEventStage);
         Assert.Equal(1f, s.GlobalLight.intensity);
-        Use(s, door);
+        Use(s.Player, door);
         Engine.Run(6f);
         Assert.False(door.GetComponent<Animator>().GetBool("Open"));
         Assert.False(door.StoryEventFinished);
@@ -229,10 +222,10 @@ public class JourneyTests : GameTest
     {
         ForestScene s = ForestScene.Build();
         EventGround stage = s.ReachStage();
-        Use(s, stage.Openables[0]);
-        Use(s, stage.Openables[1]);
+        Use(s.Player, stage.Openables[0]);
+        Use(s.Player, stage.Openables[1]);
         Assert.True(stage.Openables[1].IsOpen);
-        Use(s, stage.Openables[3]);
+        Use(s.Player, stage.Openables[3]);
         foreach (OpenableObject door in stage.Openables)
         {
             Assert.False(door.IsOpen);

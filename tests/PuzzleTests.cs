@@ -3,6 +3,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static ForestScene;
 
 /// <summary>The rain, highway and constructor stages, reached by the walk through the forest.</summary>
 public class PuzzleTests : GameTest
@@ -66,13 +67,6 @@ public class PuzzleTests : GameTest
         return scene.ReachStage();
     }
 
-    void Use(Component c)
-    {
-        scene.Place(c.transform.position - new Vector3(0f, 0f, 1f));
-        Engine.Run(0.2f);
-        scene.Press(KeyCode.Space);
-        Engine.Run(1.5f);
-    }
 
     void Drag(float y, int frames)
     {
@@ -162,7 +156,7 @@ public class PuzzleTests : GameTest
     Constructor SwitchOffPast(float share)
     {
         Constructor c = (Constructor)Play(ConstructorStage()).Interactibles[0];
-        Use(c);
+        Use(scene.Player, c);
         Assert.True(c.Activated);
         Material m = c.DoorFrameRenderer.material;
         for (int i = 0; i < 900 && m.GetFloat("_ConstructY") < share * c.DoorHeight; i++)
@@ -172,8 +166,8 @@ public class PuzzleTests : GameTest
         scene.Stick.OnPointerUp(null);
         Engine.Step(Frame);
         Assert.Equal(share > 0.965f ? c.ActivatedColor : c.DeactivatedColor, m.GetColor("_ConstructColor"));
-        Use(c);
-        Use(c.Door);
+        Use(scene.Player, c);
+        Use(scene.Player, c.Door);
         return c;
     }
 
@@ -187,7 +181,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(0.3f, scene.GlobalLight.intensity);
         foreach (OpenableObject door in g.Openables)
         {
-            Use(door);
+            Use(scene.Player, door);
         }
         Assert.True(g.Openables.All(d => d.IsOpen) && g.IsEndingReady);
         Assert.False(sky.GetBool("Raining") || rain.Rains[0].isPlaying);
@@ -204,19 +198,19 @@ public class PuzzleTests : GameTest
     {
         EventGround g = Play(RainStage());
         OpenableObject[] doors = g.Openables;
-        Use(doors[1]);
-        Use(doors[0]);
+        Use(scene.Player, doors[1]);
+        Use(scene.Player, doors[0]);
         Assert.False(doors[1].IsOpen);
-        Use(doors[2]);
+        Use(scene.Player, doors[2]);
         Assert.False(doors[0].IsOpen);
-        Use(doors[0]);
-        Use(doors[1]);
+        Use(scene.Player, doors[0]);
+        Use(scene.Player, doors[1]);
         Assert.True(doors[1].IsOpen);
         float strike = ShutAt(doors[1]);
         Assert.InRange(strike, 32.5f, 33f);
         Engine.Run(0.3f);
         Assert.True(doors.All(d => !d.IsOpen && d.Anim.GetBool("WindPush")));
-        Use(doors[0]);
+        Use(scene.Player, doors[0]);
         Assert.InRange(ShutAt(doors[0]) - strike, 32.4f, 32.6f);
     }
 
@@ -242,7 +236,7 @@ public class PuzzleTests : GameTest
         scene.Stick.OnPointerUp(null);
         foreach (OpenableObject door in g.Openables)
         {
-            Use(door);
+            Use(scene.Player, door, 1.5f);
         }
         Assert.True(g.IsEndingReady);
         Assert.DoesNotContain(g.Openables, d => ((HighwayDoor)d).NumberGO.activeSelf);
@@ -277,8 +271,8 @@ public class PuzzleTests : GameTest
     {
         EventGround g = Play(HighwayStage());
         OpenableObject[] before = g.Openables.ToArray();
-        Use(before[0]);
-        Use(before[2]);
+        Use(scene.Player, before[0]);
+        Use(scene.Player, before[2]);
         Assert.DoesNotContain(before, d => d.IsOpen);
         Assert.NotEqual(before, g.Openables);
         for (int i = 0; i < 6; i++)

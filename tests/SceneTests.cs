@@ -8,13 +8,6 @@ using static ForestScene;
 
 public class SceneTests : GameTest
 {
-    static void Key(KeyCode key)
-    {
-        Engine.Press(key);
-        Engine.Step(Frame);
-        Engine.Release(key);
-        Engine.Step(Frame);
-    }
 
     static float Alpha(Component c) => c.GetComponent<TextMesh>().color.a;
 
@@ -69,18 +62,18 @@ public class SceneTests : GameTest
         Assert.Equal(1f, display.color.a, 2);
         Assert.Equal(0.2f, Alpha(first.Selections[1]), 2);
 
-        Key(KeyCode.RightArrow);
+        Press(KeyCode.RightArrow);
         Engine.Run(0.6f);
         Assert.Equal(1f, Alpha(first.Selections[1]), 2);
         Assert.Equal(0.1f, Alpha(first.Selections[0]), 2);
 
-        Key(KeyCode.Space);
+        Press(KeyCode.Space);
         Engine.Run(8f);
         Assert.False(first.Selections[0].gameObject.activeSelf);
         Assert.Equal("line1", display.text);
         Assert.Equal(1f, Alpha(reader.Queries[1].Selections[0]), 2);
 
-        Key(KeyCode.Space);
+        Press(KeyCode.Space);
         Engine.Run(3f);
         Assert.Equal(1f, reader.ScreenFadeIn.GetComponent<Image>().color.a, 2);
         Assert.Equal(0f, reader.GetComponent<AudioSource>().volume);
@@ -95,7 +88,7 @@ public class SceneTests : GameTest
         ScriptReader reader = Opening(2, 2);
         Query first = reader.Queries[0];
         Engine.Run(6.5f);
-        Key(KeyCode.Space);
+        Press(KeyCode.Space);
         Engine.Run(4f);
         Assert.Equal("line0", reader.GetComponent<TextMesh>().text);
         Assert.Equal(0.2f, Alpha(first.Selections[0]), 2);
@@ -138,14 +131,14 @@ public class SceneTests : GameTest
 
         player.transform.position = new Vector3(0f, 0f, 5f);
         Engine.Run(0.1f);
-        Key(KeyCode.Space);
+        Press(KeyCode.Space);
         Engine.Run(5f);
         Assert.True(manager.StoryObjects[0].IsShowed);
         Assert.False(manager.fadein.gameObject.activeSelf);
 
         player.transform.position = new Vector3(5f, 0f, 5f);
         Engine.Run(0.1f);
-        Key(KeyCode.Space);
+        Press(KeyCode.Space);
         Engine.Run(8f);
         Assert.True(manager.StoryObjects[1].IsShowed);
         Assert.Equal(1f, manager.fadein.GetComponent<Image>().color.a, 2);
