@@ -412,7 +412,7 @@ namespace StandIn
         internal static void StopCoroutine(MonoBehaviour owner, object which)
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (co.owner == owner && (which == null || which == co || which == co.routine)) { co.done = true; coroutines.Remove(co); }
+                if (co.owner == owner && (which == co || which == co.routine)) { co.done = true; coroutines.Remove(co); }
         }
 
         static void RunCoroutines()

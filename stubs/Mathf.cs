@@ -28,8 +28,7 @@ namespace UnityEngine
         // it, at rest.
         internal static float Spring(float current, float target, ref float velocity, float smoothTime, float deltaTime)
         {
-            if (deltaTime <= 0f) return current;
-            double rate = 2.0 / Math.Max(smoothTime, 1e-4f), offset = current - target, lead = velocity + rate * offset;
+            double rate = 2.0 / smoothTime, offset = current - target, lead = velocity + rate * offset;
             double decay = Math.Exp(-rate * deltaTime), next = (offset + lead * deltaTime) * decay;
             if (offset != 0.0 && next * offset <= 0.0)
             {
