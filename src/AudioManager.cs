@@ -10,6 +10,9 @@ public class AudioManager : MonoBehaviour
     bool AnimateVolumeUp = false;
     float Smooth = 0.1f;
     float i = 0;
+    // The fade still running on each source; a new fade on that source stops it first.
+    Coroutine MainFade;
+    Coroutine AmbientFade;
     public AudioSource AmbientSound;
     public AudioSource SFXAudioSource;
     public AnimalSound AnimalSFXSource;
@@ -72,7 +75,7 @@ public class AudioManager : MonoBehaviour
         {
             AmbientSound.Play();
             // Ramps ambience from its current volume up to 0.5 at rate 0.1, about 10 seconds.
-            StartCoroutine(VolumeUpSmoothRoutine(AmbientSound,0.1f,0.5f));
+            AmbientFade = StartCoroutine(VolumeUpSmoothRoutine(AmbientSound,0.1f,0.5f));
         }
     }
 
@@ -83,28 +86,32 @@ public class AudioManager : MonoBehaviour
 
     public void ToggleVolumeDown(float rate)
     {
-        // Each call starts a new coroutine; overlapping up and down ramps on the same source both
-        // write volume every frame.
-        StartCoroutine(VolumeDownSmoothRoutine(MainAudioSource, rate, 0f));
+        // Each call stops the fade still running on the source, so the last fade called wins.
+        if (MainFade != null) StopCoroutine(MainFade);
+        MainFade = StartCoroutine(VolumeDownSmoothRoutine(MainAudioSource, rate, 0f));
     }
     public void ToggleVolumeUp(float rate)
     {
         // Fades the main track up to 0.575.
-        StartCoroutine(VolumeUpSmoothRoutine(MainAudioSource, rate, 0.575f));
+        if (MainFade != null) StopCoroutine(MainFade);
+        MainFade = StartCoroutine(VolumeUpSmoothRoutine(MainAudioSource, rate, 0.575f));
     }
 
     public void ToggleAmbienceVolumeDown(float rate)
     {
-        StartCoroutine(VolumeDownSmoothRoutine(AmbientSound, rate, 0f));
+        if (AmbientFade != null) StopCoroutine(AmbientFade);
+        AmbientFade = StartCoroutine(VolumeDownSmoothRoutine(AmbientSound, rate, 0f));
     }
     public void ToggleAmbienceVolumeUp(float rate)
     {
-        StartCoroutine(VolumeUpSmoothRoutine(AmbientSound, rate, 0.5f));
+        if (AmbientFade != null) StopCoroutine(AmbientFade);
+        AmbientFade = StartCoroutine(VolumeUpSmoothRoutine(AmbientSound, rate, 0.5f));
     }
 
     public void ToggleVolumeUpWithLimit(float rate, float limit)
     {
-        StartCoroutine(VolumeUpSmoothRoutine(MainAudioSource, rate, limit));
+        if (MainFade != null) StopCoroutine(MainFade);
+        MainFade = StartCoroutine(VolumeUpSmoothRoutine(MainAudioSource, rate, limit));
     }
 
 

@@ -14,6 +14,8 @@ public class CameraFollow : MonoBehaviourHelper
     private Vector3 TargetPosition;
     private float DampingValue;
     private Coroutine RunningCoroutine;
+    // The Smooth set in the inspector, read once at Start: every ramp climbs back to it.
+    private float BaseSmooth;
 
     private Vector3 FrontVector;
     private Vector3 LookPosition;
@@ -27,6 +29,7 @@ public class CameraFollow : MonoBehaviourHelper
         FrontVector = Follow.forward;
 
         DefaultRot = Quaternion.Euler(new Vector3(10,0));
+        BaseSmooth = Smooth;
     }
 
     // Update is called once per frame
@@ -62,13 +65,13 @@ public class CameraFollow : MonoBehaviourHelper
         else
         {
             // With the stick released, the angle steps 1.6 degrees per physics tick back toward
-            // zero.
+            // zero and stops there.
             if (camYRotValue < 0)
             {
-                camYRotValue += 1.6f;
+                camYRotValue = Mathf.Min(camYRotValue + 1.6f, 0);
             }
             else if (camYRotValue > 0)
-                camYRotValue -= 1.6f;
+                camYRotValue = Mathf.Max(camYRotValue - 1.6f, 0);
         }
 
         camYRotValue = Mathf.Clamp(camYRotValue, -14, 20);
@@ -85,10 +88,10 @@ public class CameraFollow : MonoBehaviourHelper
         {
             if (camXRotValue < 0)
             {
-                camXRotValue += 1.6f;
+                camXRotValue = Mathf.Min(camXRotValue + 1.6f, 0);
             }
             else if (camXRotValue > 0)
-                camXRotValue -= 1.6f;
+                camXRotValue = Mathf.Max(camXRotValue - 1.6f, 0);
         }
 
         camXRotValue = Mathf.Clamp(camXRotValue, -18, 18);
@@ -128,12 +131,12 @@ public class CameraFollow : MonoBehaviourHelper
     }
 
     /// <summary>
-    /// Ramps Smooth up from 0 so a retarget starts slowly; DampingValue must be positive for the
-    /// loop to end, e.g. 2 takes about half a second.
+    /// Ramps Smooth up from 0 to its inspector value so a retarget starts slowly; DampingValue
+    /// must be positive for the loop to end, e.g. 2 takes about half a second.
     /// </summary>
     IEnumerator AnimateSmooth()
     {
-        var OriginalSmooth = Smooth;
+        var OriginalSmooth = BaseSmooth;
         Smooth = 0;
         float i = 0;
         while (Smooth < OriginalSmooth)

@@ -27,9 +27,9 @@ public class ChristmasLightGen : MonoBehaviour
     public Vector2 SizeRange;
     public GameObject EmissiveObj;
     /// <summary>
-    /// Holds Resolution positions; stays null when fewer than two guide points exist.
+    /// Holds Resolution positions; stays empty when fewer than two guide points exist.
     /// </summary>
-    private Vector3[] LightPathDatas;
+    private Vector3[] LightPathDatas = new Vector3[0];
 
     [HideInInspector]
     public bool IsPlayingFootstep;
@@ -85,7 +85,7 @@ public class ChristmasLightGen : MonoBehaviour
 
     private void CreateLights()
     {
-        // Throws if CreateLightPath returned early and left the array null.
+        // Makes no light if CreateLightPath returned early and left the array empty.
         foreach (Vector3 LightPos in LightPathDatas)
         {
             GameObject NewLight = Instantiate(EmissiveObj, LightPos, Quaternion.identity);

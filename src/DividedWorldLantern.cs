@@ -9,25 +9,29 @@ public class DividedWorldLantern : InteractiveObject
     public Animator DoorAnim;
     public AudioSource DoorSound;
     [HideInInspector] public bool Lighted;
+    // The fade still running; a new fade stops it first.
+    Coroutine Fade;
     
     /// <summary>
     /// Toggles: lit lanterns dim over about 1/3 s, unlit ones brighten to 2.
     /// </summary>
     public override void Interact()
     {
+        if (Fade != null) StopCoroutine(Fade);
         if (Lighted)
         {
-            StartCoroutine(LightOff(Light, 3.0f));
+            Fade = StartCoroutine(LightOff(Light, 3.0f));
         }
         else
         {
-            StartCoroutine(LightOn(Light, 3.0f, 2.0f));
+            Fade = StartCoroutine(LightOn(Light, 3.0f, 2.0f));
         }
     }
 
     public void LightOff()
     {
-        StartCoroutine(LightOff(Light, 1.2f));
+        if (Fade != null) StopCoroutine(Fade);
+        Fade = StartCoroutine(LightOff(Light, 1.2f));
     }
 
     void OnTriggerEnter(Collider obj)

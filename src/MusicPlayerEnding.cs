@@ -46,10 +46,10 @@ public class MusicPlayerEnding : MonoBehaviour
 
     public void Play() 
     {
-        if (source)
+        if (!source)
         {
             source = GetComponent<AudioSource>();
-            source.Play();
         }
+        source.Play();
     }
 }

@@ -34,7 +34,7 @@ public class RainPuzzleSystem : MonoBehaviourHelper {
     Animator CharacterAnim;
     Rigidbody CharacterRigidBody;
     public EventGround GroundOwner;
-    bool LightiningSoundReady = true;
+    bool LightiningSoundReady = false;
     float elapsedRaining = 0.0f;
     [HideInInspector]
     public bool IsRaining;

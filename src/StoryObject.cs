@@ -27,9 +27,9 @@ public class StoryObject : MonoBehaviourHelper
 
     protected virtual void Update()
     {
-        // The shared interaction flag is cleared once a dialogue is shown, so one press or tap
-        // opens only one dialogue.
-        bool IsInteraction = GlobalGameCharacter.CurrentInteraction || Input.GetKey(KeyCode.Space);
+        // The key counts only on the frame it goes down and the shared interaction flag is
+        // cleared once a dialogue is shown, so one press or tap opens only one dialogue.
+        bool IsInteraction = GlobalGameCharacter.CurrentInteraction || Input.GetKeyDown(KeyCode.Space);
         if(IsPlayerFront && IsInteraction)
         {
             ShowDialogue();
@@ -64,15 +64,17 @@ public class StoryObject : MonoBehaviourHelper
     } 
 
     /// <summary>
-    /// Any collider sets this flag, not only the player's.
+    /// Only the player's collider sets or clears this flag.
     /// </summary>
     protected virtual void OnTriggerEnter(Collider obj)
     {
-        IsPlayerFront = true;
+        if (obj.gameObject.name == "Player")
+            IsPlayerFront = true;
     }
 
     protected virtual void OnTriggerExit(Collider obj)
     {
-        IsPlayerFront = false;
+        if (obj.gameObject.name == "Player")
+            IsPlayerFront = false;
     }
 }

@@ -162,6 +162,8 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 		{
 			m_IsCarryingStuff = false;
 			m_MovingObjectRBD=null;
+			// The link to a body that is gone is not made.
+			CancelInvoke("LinkJointToCharacter");
 		}
 	}
 
@@ -325,28 +327,28 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 				float maxDistance = AllCarriableObjects[i].CarryThreshold;
 				if(Vector3.Distance(AllCarriableObjects[i].gameObject.transform.position, this.transform.position) < maxDistance)
 				{
-					// A Rigidbody and FixedJoint are added at pickup when missing, so the item can
-					// be linked to the character.
-					if(!AllCarriableObjects[i].gameObject.GetComponent<Rigidbody>())
-					{
-						AllCarriableObjects[i].gameObject.AddComponent<Rigidbody>();
-					}
-					if(!AllCarriableObjects[i].gameObject.GetComponent<FixedJoint>())
-					{
-						AllCarriableObjects[i].gameObject.AddComponent<FixedJoint>();
-					}
 					Vector3 targetPos = AllCarriableObjects[i].transform.position;
 					Vector3 targetDir = new Vector3(targetPos.x - transform.position.x, 0, targetPos.z - transform.position.z).normalized;
 			        // The item must be in front: a dot above 0.1 on the flat direction means less
 			        // than about 84 degrees off forward.
 			        if(Vector3.Dot(targetDir, transform.forward) > 0.1f)
 			        {
+						// A Rigidbody and FixedJoint are added at pickup when missing, so the item
+						// can be linked to the character.
+						if(!AllCarriableObjects[i].gameObject.GetComponent<Rigidbody>())
+						{
+							AllCarriableObjects[i].gameObject.AddComponent<Rigidbody>();
+						}
+						if(!AllCarriableObjects[i].gameObject.GetComponent<FixedJoint>())
+						{
+							AllCarriableObjects[i].gameObject.AddComponent<FixedJoint>();
+						}
 			        	float WaitTime = 0.5f;
 						StartCoroutine(GameUtility.StopUserInputForTime(WaitTime));
 			        	StartCoroutine(GameUtility.LookAtInteraction(AllCarriableObjects[i].gameObject, 30f, gameObject));
 						m_MovingObjectRBD = AllCarriableObjects[i].gameObject.GetComponent<Rigidbody>();
-						// The joint is connected 0.5 s later, matching the input pause;
-						// m_MovingObjectRBD must still be set by then.
+						// The joint is connected 0.5 s later, matching the input pause, unless
+						// the item is gone by then.
 						Invoke("LinkJointToCharacter",0.5f);
 						m_IsCarryingStuff = true;
 						AllCarriableObjects[i].StartCarrying();

@@ -32,16 +32,21 @@ public class EffectTests : GameTest
         Assert.Equal(0f, spin.transform.localEulerAngles.y, 1);
     }
 
-    [Fact] // TiltCam: the camera yaws toward the pointer's side by deltaTime degrees, never further.
+    [Fact] // TiltCam: the camera yaws toward the pointer's side by one degree at the screen's edge, also across yaw 0.
     public void TiltCamLeansToPointer()
     {
         GameObject cam = Make("Title Camera", typeof(Camera));
         cam.transform.eulerAngles = new Vector3(10f, 30f, 0f);
         cam.AddComponent<TiltCam>();
+        GameObject atZero = Make("Camera At Zero", typeof(Camera));
+        atZero.AddComponent<TiltCam>();
         Engine.MousePosition = new Vector3(1920f, 540f, 0f);
         Engine.Run(2f);
-        Assert.InRange(cam.transform.eulerAngles.y, 30.03f, 30f + Frame + 1e-3f);
+        Assert.Equal(31f, cam.transform.eulerAngles.y, 2);
         Assert.Equal(10f, cam.transform.eulerAngles.x, 2);
+        Engine.MousePosition = new Vector3(0f, 540f, 0f);
+        Engine.Run(2f);
+        Assert.Equal(359f, atZero.transform.eulerAngles.y, 2);
     }
 
     [Fact] // TitleAnimationFX: the scale ping-pongs to pos over 3 s and the text colour to its colour over 6.6 s.

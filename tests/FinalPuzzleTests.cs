@@ -124,6 +124,11 @@ public class FinalPuzzleTests : GameTest
         Engine.Run(0.5f);
         Assert.True(lantern.Lighted);
         Assert.True(lantern.DoorAnim.GetBool("Open"));
+        scene.Place(stage.transform.position + new Vector3(-3f, 0f, 8f));
+        Engine.Run(0.1f);
+        Assert.False(lantern.Lighted);
+        Use(scene.Player, lantern, 0.4f);
+        Assert.True(lantern.Lighted);
         scene.Place(end.transform.position);
         Engine.Run(1f);
         Assert.True(stage.IsEndingReady);
@@ -173,6 +178,11 @@ public class FinalPuzzleTests : GameTest
 
         Transform girlDoor = ground.GetComponentInChildren<GirlDoorController>().transform;
         float[] angles = { 345f, 333f, 282f };
+        GameObject behind = GameObject.Find("MindSource3");
+        scene.Player.transform.position = behind.transform.position + Vector3.forward;
+        Press(KeyCode.Space);
+        Engine.Run(0.5f);
+        Assert.Null(behind.GetComponent<FixedJoint>());
         for (int i = 0; i < 3; i++)
         {
             GameObject mind = GameObject.Find("MindSource" + (3 - i));

@@ -71,7 +71,7 @@ public class JourneyTests : GameTest
         return s;
     }
 
-    /// <summary>Job 1: start at the saved stage, rest there, save the next stage, and a reload resumes there.</summary>
+    /// <summary>Job 1: start at the saved stage, rest there (the camera looks at the ghost and keeps its smoothing), save the next stage, and a reload resumes there.</summary>
     [Fact]
     public void JourneyStartsAtSaveRestsAtStageAndReloadResumes()
     {
@@ -93,6 +93,8 @@ public class JourneyTests : GameTest
         Assert.Equal("Stage1(Clone)", stage.name);
         Assert.Equal("puzzle", s.Audio.MainAudioSource.clip.name);
         Assert.Equal(0.7f, s.GlobalLight.intensity);
+        Engine.Run(5f);
+        Assert.Equal(3f, s.Camera.GetComponent<CameraFollow>().Smooth);
 
         s.State.SetNextStage(2, 0.5f);
         Assert.Equal(2, Saved());

@@ -214,7 +214,9 @@ public class SceneTests : GameTest
         thrower.forceVecotr = new Vector3(0f, 5f, 0f);
         thrower.delaySec = 1f;
         GameObject music = Make("EndingMusic", null, typeof(AudioSource));
-        music.AddComponent<MusicPlayerEnding>();
+        music.GetComponent<AudioSource>().clip = Clip("ending");
+        music.AddComponent<MusicPlayerEnding>().Play();
+        Assert.True(music.GetComponent<AudioSource>().isPlaying);
         EndingState(film);
 
         Engine.Run(1.2f);
