@@ -1,4 +1,4 @@
-// Divided world, minds, last puzzle and light trail: each job as the scene joins it, then its rules.
+// Divided world, minds, last puzzle and light trail: each as the scene joins it, then its rules.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -71,7 +71,7 @@ public class JourneyTests : GameTest
         return s;
     }
 
-    /// <summary>Job 1: start at the saved stage, rest there (the camera looks at the ghost and keeps its smoothing), save the next stage, and a reload resumes there.</summary>
+    /// <summary>Start at the saved stage, rest there (the camera looks at the ghost and keeps its smoothing), save the next stage, and a reload resumes there.</summary>
     [Fact]
     public void JourneyStartsAtSaveRestsAtStageAndReloadResumes()
     {
@@ -125,7 +125,7 @@ public class JourneyTests : GameTest
         Assert.Equal(0, Saved());
     }
 
-    /// <summary>Job 2: props near the ghost glow, far ones do not; Space at a prop feeds the ghost one energy.</summary>
+    /// <summary>Props near the ghost glow, far ones do not; Space at a prop feeds the ghost one energy.</summary>
     [Fact]
     public void EnergyPropFeedsGhost()
     {
@@ -160,7 +160,7 @@ public class JourneyTests : GameTest
         Assert.Equal(2, s.GhostGirl.EnergyQuantity);
     }
 
-    /// <summary>Job 3: with full energy on a story map the ghost rests, and Space at the door opens it, reveals the cards, clears energy, goes on.</summary>
+    /// <summary>With full energy on a story map the ghost rests, and Space at the door opens it, reveals the cards, clears energy, goes on.</summary>
     [Fact]
     public void StoryDoorWithFullEnergyOpensAndGoesOn()
     {
@@ -203,7 +203,7 @@ public class JourneyTests : GameTest
         Assert.Equal(2, s.State.CurrentMapID);
     }
 
-    /// <summary>Job 4: doors in ID order open, ID 5 readies the ending and lights it; walking in plays it and the next stage begins.</summary>
+    /// <summary>Doors in ID order open, ID 5 readies the ending and lights it; walking in plays it and the next stage begins.</summary>
     [Fact]
     public void DoorRowInOrderPlaysEndingAndNextStage()
     {
@@ -236,7 +236,7 @@ public class JourneyTests : GameTest
         Assert.False(stage.IsEndingReady);
     }
 
-    /// <summary>Job 4 with Stage1EndingBehaviour as the row's ending, leading to the final map, which is not saved.</summary>
+    /// <summary>The door row with Stage1EndingBehaviour as its ending, leading to the final map, which is not saved.</summary>
     [Fact]
     public void Stage1EndingGoesToFinalMapUnsaved()
     {
