@@ -160,9 +160,9 @@ public class CSVReader : MonoBehaviour
     public static string[] SplitCsvLine(string line) {
         // Each match is one field plus its comma; the empty lookahead lets "a,,b" yield "a", "",
         // "b". Under ExplicitCapture the only capturing group is x, which is Groups[1].
-        return (from System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(line, 
+        return (from Match m in Regex.Matches(line, 
             @"(((?<x>(?=[,\r\n]+))|""(?<x>([^""]|"""")+)""|(?<x>[^,\r\n]+)),?)",
-            System.Text.RegularExpressions.RegexOptions.ExplicitCapture)select m.Groups[1].Value).ToArray();
+            RegexOptions.ExplicitCapture)select m.Groups[1].Value).ToArray();
     }
 
 }

@@ -70,7 +70,7 @@ public class CrossPlatformManager : MonoBehaviour
 		{
 			if(m)
 			{
-				ParticleSystem component = m.GetComponent<ParticleSystem>() as ParticleSystem;
+				ParticleSystem component = m.GetComponent<ParticleSystem>();
 				if(component)
 				{
 					// The particle system component is removed before the object is deactivated.

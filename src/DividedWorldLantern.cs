@@ -66,7 +66,7 @@ public class DividedWorldLantern : InteractiveObject
             yield return null;
         }
         // Snaps to the exact target, since the lerp can overshoot the loop check by one frame.
-        Object.GetComponent<Renderer>().material.SetFloat("_MultColor", (intensity));
+        Object.GetComponent<Renderer>().material.SetFloat("_MultColor", intensity);
         Lighted = true;
         // The gate opens only once the fade finishes, not when it starts.
         DoorAnim.SetBool("Open", Lighted);
@@ -99,6 +99,6 @@ public class DividedWorldLantern : InteractiveObject
             RealLight.intensity = Mathf.Lerp(5f, 0f, starttime);
             yield return null;
         }
-        Object.GetComponent<Renderer>().material.SetFloat("_MultColor", (0.1f));
+        Object.GetComponent<Renderer>().material.SetFloat("_MultColor", 0.1f);
     }
 }

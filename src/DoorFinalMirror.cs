@@ -26,7 +26,7 @@ public class DoorFinalMirror : OpenableObject
     {
         if (ID == 0) return true;
         for (int i = 0; i < ID; i++)
-            if (GSLastPuzzle.Phase01Doors[i].IsOpen == false) return false;
+            if (!GSLastPuzzle.Phase01Doors[i].IsOpen) return false;
         return true;
     }
     public override void TryOpen()

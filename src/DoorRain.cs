@@ -37,9 +37,9 @@ public class DoorRain : OpenableObject {
             return true;
         }
         // Openables must follow ID order; door 3 needs doors 0 to 2 open.
-        for (int i = 0; i < (ID); i++)
+        for (int i = 0; i < ID; i++)
         {
-            if (!(GroundOwner.Openables[i].IsOpen))
+            if (!GroundOwner.Openables[i].IsOpen)
             {
                 return false;
             }
@@ -54,7 +54,7 @@ public class DoorRain : OpenableObject {
 
     private void CloseDoors()
     {
-        for (int i = 0; i < (GroundOwner.Openables.Length); i++)
+        for (int i = 0; i < GroundOwner.Openables.Length; i++)
         {
             if (GroundOwner.Openables[i].IsOpen)
             {

@@ -29,9 +29,9 @@ public class DoorStage2 : OpenableObject {
             return true;
         }
         // Openables must be in ID order; any closed earlier door fails.
-        for (int i = 0; i < (ID); i++)
+        for (int i = 0; i < ID; i++)
         {
-            if (!(GroundOwner.Openables[i].IsOpen))
+            if (!GroundOwner.Openables[i].IsOpen)
             {
                 return false;
             }
@@ -46,7 +46,7 @@ public class DoorStage2 : OpenableObject {
 
     private void CloseDoors()
     {
-        for (int i = 0; i < (GroundOwner.Openables.Length); i++)
+        for (int i = 0; i < GroundOwner.Openables.Length; i++)
         {
 
             if (GroundOwner.Openables[i].IsOpen)

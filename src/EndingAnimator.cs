@@ -199,7 +199,7 @@ public class EndingAnimator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (currAnimationType == EndingAnimator.AnimationType.None) 
+        if (currAnimationType == AnimationType.None) 
         {
             return;
         }

@@ -14,7 +14,7 @@ public class GhostMovement : MonoBehaviourHelper
 
 	public enum State { Pointing, Resting, Triggering };
 
-	public GhostMovement.State GhostState;
+	public State GhostState;
 
 	[Space(30)]
 	public float PointingYOffset = 10f;
@@ -371,7 +371,7 @@ public class GhostMovement : MonoBehaviourHelper
 			Vector3 ModelRendererPos = ModelRenderer.gameObject.transform.position;
 
 			// Range is measured from the model renderer, not the rigidbody root.
-			bool InRange = Vector3.Distance(PropPosData, ModelRendererPos) < 18f ? true : false;
+			bool InRange = Vector3.Distance(PropPosData, ModelRendererPos) < 18f;
 
 			if(InRange)
 			{
@@ -400,7 +400,7 @@ public class GhostMovement : MonoBehaviourHelper
 			EnergyActivatedVFX.Play();
 
 		// The one-shot effect is stopped first so that Play restarts it from the beginning.
-		if(EnergyConsumingVFX.isPlaying  != false)
+		if(EnergyConsumingVFX.isPlaying)
 			EnergyConsumingVFX.Stop();
 
 		EnergyConsumingVFX.Play();

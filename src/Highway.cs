@@ -36,7 +36,7 @@ public class Highway : MonoBehaviourHelper {
                 Door.groundParticle.Play();
             }
         }
-        if (SoundFX.isPlaying == false)
+        if (!SoundFX.isPlaying)
         {
             SoundFX.Play();
         }
@@ -86,7 +86,7 @@ public class Highway : MonoBehaviourHelper {
             {
                 // Moves the parent, so the door and its number hint, which shares that parent,
                 // travel together.
-                openable.gameObject.transform.parent.transform.position += new Vector3(0, 0, CalculatedVal);
+                openable.gameObject.transform.parent.position += new Vector3(0, 0, CalculatedVal);
             }
         }
         else

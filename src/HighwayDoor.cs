@@ -31,7 +31,7 @@ public class HighwayDoor : OpenableObject
         if (ID == 0) return true;
         for (int i = 0; i < ID; i++)
         {
-            if (GroundOwner.Openables[i].IsOpen == false)
+            if (!GroundOwner.Openables[i].IsOpen)
             {
                 return false;
             }
@@ -73,7 +73,7 @@ public class HighwayDoor : OpenableObject
         // Replaces the number hint so it shows the new ID. HintObjects needs an entry for each
         // door index.
         DestroyImmediate(NumberGO);
-        GameObject Hints = (GameObject)Instantiate(PuzzleSystem.HintObjects[id]);
+        GameObject Hints = Instantiate(PuzzleSystem.HintObjects[id]);
         NumberGO = Hints;
         NumberGO.transform.parent = this.transform.parent;
         NumberGO.transform.localPosition = new Vector3(0.053f, 0.768f, -0.022f);
@@ -132,7 +132,7 @@ public class HighwayDoor : OpenableObject
 
         float DelayBase = 0.33f + DelayHandle;
 
-        if (CheckWillOpen() == true)
+        if (CheckWillOpen())
         {
             // Set at once, before the animation, so the next door in order can be opened right
             // away.

@@ -33,7 +33,7 @@ public class MobileQueryTouch : MonoBehaviour {
             if (hitInfo.collider != null)
             { //raycast检测到碰撞
                 GameObject touchedObject = hitInfo.transform.gameObject;
-                if (touchedObject.name == name && clicked == false && scriptReader && scriptReader.AllowInput)
+                if (touchedObject.name == name && !clicked && scriptReader && scriptReader.AllowInput)
                 //当点击的是这个GameObject&&这个MonoBehaviour是允许点击的&&这个MonoBehaviour不为null
                 { //如果点击的就是当前点击的选项（当前挂载这个MonoBehaviour的GameObject）
                     Source.Play();

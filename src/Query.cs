@@ -19,7 +19,7 @@ public class Query : MonoBehaviour {
         if (r < 1.5) {
             foreach (TextMesh tmesh in Selections) tmesh.fontSize = 32;
         } else {
-            foreach (TextMesh tmesh2 in Selections) tmesh2.fontSize = 40;
+            foreach (TextMesh tmesh in Selections) tmesh.fontSize = 40;
         }
     }  
 
@@ -61,7 +61,7 @@ public class Query : MonoBehaviour {
                     Owner.SFXSource.Play();
                     Select(SelectedQueryID); //SelectedQueryID为0遍历所有的选项 根据这个值的效果的alpha透明度
                 } else if (SelectedQueryID > 0) {
-                    SelectedQueryID += -1;
+                    SelectedQueryID -= 1;
                     Owner.SFXSource.clip = Owner.SFXs[4]; 
                     Owner.SFXSource.Play();
                     Select(SelectedQueryID);

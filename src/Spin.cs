@@ -31,14 +31,14 @@ public class Spin : MonoBehaviour {
             if (clockwise) {        // clockwise is initially true and direction can be changed
                 // spinParent needs the object to have a parent transform. Without one, this line
                 // throws.
-                if (spinParent == true) {
-                    transform.parent.transform.Rotate(Vector3.up, speed * direction * Time.deltaTime);
+                if (spinParent) {
+                    transform.parent.Rotate(Vector3.up, speed * direction * Time.deltaTime);
                 } else {
                     transform.Rotate(Vector3.up, speed * direction * Time.deltaTime);
                 }
             } else {        // clockwise is initially false and direction can be changed
-                if (spinParent == true) {
-                    transform.parent.transform.Rotate(-Vector3.up, speed * direction * Time.deltaTime);
+                if (spinParent) {
+                    transform.parent.Rotate(-Vector3.up, speed * direction * Time.deltaTime);
                 } else {
                     transform.Rotate(-Vector3.up, speed * direction * Time.deltaTime);
                 }

@@ -122,7 +122,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 		bool walkToggleByDefault = false;
 		// walkToggle is always false here, so walkMultiplier is 1 and Move never applies the
 		// walking cap.
-		bool walkToggle = walkToggleByDefault ^ false;
+		bool walkToggle = walkToggleByDefault;
 		float walkMultiplier = walkToggle ? 0.625f : 1f;
 		// Movement is set before the input check, so it keeps the joystick value even while input
 		// is off.

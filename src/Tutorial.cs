@@ -109,7 +109,7 @@ public class Tutorial : MonoBehaviour
         // Cancelling first keeps two fades from fighting over alpha. Starting from the current
         // alpha avoids a jump when a fade is interrupted.
         LeanTween.cancel(gameObject);
-        LeanTween.value(gameObject, new System.Action<float>(SetAlpha), ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
+        LeanTween.value(gameObject, SetAlpha, ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
         {
             showingDone00 = true;
         });
@@ -119,7 +119,7 @@ public class Tutorial : MonoBehaviour
     {
         ImageComp.texture = UI_Pngs[1];
         LeanTween.cancel(gameObject);
-        LeanTween.value(gameObject, new System.Action<float>(SetAlpha), ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
+        LeanTween.value(gameObject, SetAlpha, ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
         {
             showingDone01 = true;
         });
@@ -129,7 +129,7 @@ public class Tutorial : MonoBehaviour
     {
         ImageComp.texture = UI_Pngs[2];
         LeanTween.cancel(gameObject);
-        LeanTween.value(gameObject, new System.Action<float>(SetAlpha), ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
+        LeanTween.value(gameObject, SetAlpha, ImageComp.color.a, 1.0f, 1.0f).setOnComplete(() =>
         {
             showingDone02 = true;
         });
@@ -139,6 +139,6 @@ public class Tutorial : MonoBehaviour
     {
         LeanTween.cancel(gameObject);
         // Fades to transparent over 2 s. The texture stays until the next Show.
-        LeanTween.value(gameObject, new System.Action<float>(SetAlpha), ImageComp.color.a, 0.0f, 2.0f);
+        LeanTween.value(gameObject, SetAlpha, ImageComp.color.a, 0.0f, 2.0f);
     }
 }
