@@ -163,8 +163,7 @@ public class AudioManager : MonoBehaviour
             starttime += Time.deltaTime * damping;
             // Lerp clamps starttime to 1, so the ramp takes about 1/damping seconds; e.g. damping
             // 0.1 reaches target after roughly 10 seconds.
-            float i = Mathf.Lerp(startvolume, target, starttime);
-            audio.volume = i;
+            audio.volume = Mathf.Lerp(startvolume, target, starttime);
             yield return null;
         }
         // Snaps to the exact target after the loop.
@@ -181,8 +180,7 @@ public class AudioManager : MonoBehaviour
         {
             //音が下降してく処理
             starttime += Time.deltaTime * damping;
-            float i = Mathf.Lerp(startvolume, target, starttime);
-            audio.volume = i;
+            audio.volume = Mathf.Lerp(startvolume, target, starttime);
             yield return null;
         }
         audio.volume = target;

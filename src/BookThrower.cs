@@ -16,7 +16,6 @@ public class BookThrower : MonoBehaviour
     {
         foreach (var item in rigidbodies)
         {
-            RangeInt randomRange = new RangeInt(0,2);
             // The object is activated before the impulse because an inactive rigidbody takes no
             // force.
             item.gameObject.SetActive(true);

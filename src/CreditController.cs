@@ -50,11 +50,10 @@ public class CreditController : MonoBehaviourHelper
         // and out before the next one starts.
         LeanTween.value(obj, (float value) => 
         {
-            float alpha = texts[currIdx].alpha;
             // The sine term lifts alpha above value. For example, value 0.5 gives about 0.98, and
             // CanvasGroup clamps it to 1, so each credit reaches full opacity early and stays
             // there longer.
-            alpha = value + Mathf.Abs(Mathf.Sin(value));
+            float alpha = value + Mathf.Abs(Mathf.Sin(value));
             texts[currIdx].alpha = alpha;
         }, 0f, 1f, 6f).setLoopPingPong(1).setEase(LeanTweenType.easeOutCubic).setOnComplete(NextCredit);
     }

@@ -16,10 +16,9 @@ public class DEBUGGameDesignHelper : MonoBehaviourHelper
             return;
         GlobalGhostGirl.DEBUGForceEndJourney = ForceEndJourney;
         
-        var name = prefab.name;
         // The scene must hold an object with the prefab's exact name and an EventGround component,
         // or this line throws.
-        GlobalGameState.CurrentEventStage = GameObject.Find(name).GetComponent<EventGround>();
+        GlobalGameState.CurrentEventStage = GameObject.Find(prefab.name).GetComponent<EventGround>();
 
         if (TurnoffGeneralGround)
             Invoke("DebugGroundHide", 1f);

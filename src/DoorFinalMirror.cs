@@ -101,15 +101,13 @@ public class DoorFinalMirror : OpenableObject
     /// </summary>
     IEnumerator AnimateAlpha(float targetAlpha)
     {
-        float currentValue = 0;
         const float damp = 3f;
         float starttime = 0;
         float currentAlpha = MemoryCard.material.GetFloat("_MultAlpha");
         while (starttime < 1f)
         {
             starttime += Time.deltaTime * damp;
-            currentValue = Mathf.Lerp(currentAlpha, targetAlpha, starttime);
-            MemoryCard.material.SetFloat("_MultAlpha", currentValue);
+            MemoryCard.material.SetFloat("_MultAlpha", Mathf.Lerp(currentAlpha, targetAlpha, starttime));
             yield return null;
         }
     }

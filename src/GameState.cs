@@ -47,8 +47,7 @@ public class GameState : MonoBehaviourHelper
                 GlobalPuzzleData.EventInfos[i].State = MapState.Beated;
             }
 
-            Vector3 position = new Vector3(0f, 0f, 0f);
-            position = EventData.GetEventWorldPosition(GlobalPuzzleData.EventInfos[CurrentMapID].Coord); // 將事件格座標轉換回世界座標
+            Vector3 position = EventData.GetEventWorldPosition(GlobalPuzzleData.EventInfos[CurrentMapID].Coord); // 將事件格座標轉換回世界座標
             // Hero, guide and camera start 60 units back along z from the event.
             position = new Vector3(position.x, position.y, position.z - 60f);
 

@@ -46,8 +46,7 @@ public class GameStateLastPuzzle : MonoBehaviour {
 
         while (audio.volume > target) {
             starttime += Time.deltaTime * damping;
-            float MixGroupVolumeLerp = Mathf.Lerp(startvolume, target, starttime);
-            audio.volume = MixGroupVolumeLerp;
+            audio.volume = Mathf.Lerp(startvolume, target, starttime);
             yield return null;
         }
         // If the source starts below target, the loop is skipped and this line raises it to

@@ -467,8 +467,7 @@ public class GhostMovement : MonoBehaviourHelper
 			ModelRenderer.materials[1].SetFloat("_MinY",mult);
 
 			// _MaxY is kept 0.18 below _MinY throughout.
-			float maxval = mult - 0.18f;
-			ModelRenderer.materials[1].SetFloat("_MaxY", maxval);
+			ModelRenderer.materials[1].SetFloat("_MaxY", mult - 0.18f);
 			yield return null;
 		}
 
@@ -476,8 +475,7 @@ public class GhostMovement : MonoBehaviourHelper
 		ModelRenderer.materials[1].SetColor("_MaxColor", targetColor);
 		ModelRenderer.materials[1].SetFloat("_MinY",targetMult);
 
-		float maxval_2 = targetMult - 0.18f;
-		ModelRenderer.materials[1].SetFloat("_MaxY", maxval_2);
+		ModelRenderer.materials[1].SetFloat("_MaxY", targetMult - 0.18f);
 
 		JitterParticle.Stop();
 	}

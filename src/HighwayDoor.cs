@@ -73,13 +73,11 @@ public class HighwayDoor : OpenableObject
         // Replaces the number hint so it shows the new ID. HintObjects needs an entry for each
         // door index.
         DestroyImmediate(NumberGO);
-        GameObject Hints = Instantiate(PuzzleSystem.HintObjects[id]);
-        NumberGO = Hints;
+        NumberGO = Instantiate(PuzzleSystem.HintObjects[id]);
         NumberGO.transform.parent = this.transform.parent;
         NumberGO.transform.localPosition = new Vector3(0.053f, 0.768f, -0.022f);
         NumberGO.transform.localScale = new Vector3(15, 24.59f, 1);
-        Vector3 temp = new Vector3(0, 176.636f, 0);
-        NumberGO.transform.localRotation = Quaternion.Euler(temp);
+        NumberGO.transform.localRotation = Quaternion.Euler(0, 176.636f, 0);
 
         
     }

@@ -83,11 +83,7 @@ public class PuzzleEndingLight : MonoBehaviourHelper {
     {
         LeanTween.value(this.gameObject, (value) =>
         {
-            // The value read here is overwritten straight away, so each tween frame just writes
-            // the tweened value.
-            float opacity = Rend.material.GetFloat("_Opacity");
-            opacity = value;
-            Rend.material.SetFloat("_Opacity", opacity);
+            Rend.material.SetFloat("_Opacity", value);
         }, from, to, time);
     }
 }

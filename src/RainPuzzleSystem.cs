@@ -221,7 +221,6 @@ public class RainPuzzleSystem : MonoBehaviourHelper {
     IEnumerator BlowWindToStaticFX(ParticleSystem fog, float duration, float magnitude)
     {
         float elapsed = 0.0f;
-        var module = fog.velocityOverLifetime;
         // Fog and water have no base wind; they return to still.
         Vector2 originZ = new Vector2(0.0f, 0.0f);
         while (elapsed < duration)

@@ -136,8 +136,7 @@ public class ScriptReader : MonoBehaviour {
 
         while (source.volume > target) {
             starttime += Time.deltaTime * damping;
-            float MixGroupVolumeLerp = Mathf.Lerp(startVolume, target, starttime);
-            source.volume = MixGroupVolumeLerp;
+            source.volume = Mathf.Lerp(startVolume, target, starttime);
             yield return null;
         }
         source.volume = target;

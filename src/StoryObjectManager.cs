@@ -36,8 +36,7 @@ public class StoryObjectManager : MonoBehaviour {
         // source that is already silent exits at once.
         while (StoryAudioSource.volume > 0) {
             startime += Time.deltaTime * damping;
-            float MixGroupVolumeLerp = Mathf.Lerp(startvolume, 0, startime); /// 音量的渐变值
-            StoryAudioSource.volume = MixGroupVolumeLerp;
+            StoryAudioSource.volume = Mathf.Lerp(startvolume, 0, startime); /// 音量的渐变值
             yield return null;
         }
     }

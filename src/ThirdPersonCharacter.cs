@@ -462,8 +462,7 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 
 	void ApplyExtraTurnRotation()
 	{
-		float multRotate=1f;
-		multRotate=1.3f;
+		float multRotate=1.3f;
 		// help the character turn faster (this is in addition to root rotation in the animation)
 		float turnSpeed = Mathf.Lerp(m_StationaryTurnSpeed*multRotate, m_MovingTurnSpeed*multRotate, m_ForwardAmount);
 		transform.Rotate(0, m_TurnAmount*turnSpeed*Time.deltaTime, 0);

@@ -15,7 +15,6 @@ public class TiltCam : MonoBehaviour {
 	void Update () {
 		// With the mouse at the left edge this gives 1, a tilt of one degree.
 		float xOffset=(centerScreen.x-Input.mousePosition.x)/centerScreen.x;
-		float yOffset=(centerScreen.y-Input.mousePosition.y)/centerScreen.y;
 		Vector3 newRot=originalEulerCamRotation+new Vector3(0f,xOffset*-1.0f,0f);
 		// The target is relative to the start rotation, so yaw does not accumulate. The angles are
 		// smoothed as kept here, not as read back from the transform, which wraps them to 0-360.

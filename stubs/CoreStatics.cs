@@ -42,11 +42,6 @@ namespace UnityEngine
         internal static void Reset() { SetResolution(1920, 1080, true); }
     }
 
-    public struct RangeInt
-    {
-        public RangeInt(int start, int length) { } // nothing reads the range
-    }
-
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
