@@ -9,7 +9,7 @@ public class AudioManager : MonoBehaviour
     bool AnimateVolumeDown = false;
     bool AnimateVolumeUp = false;
     float Smooth = 0.1f;
-    float i = 0;
+    float fadeProgress = 0;
     // The fade still running on each source; a new fade on that source stops it first.
     Coroutine MainFade;
     Coroutine AmbientFade;
@@ -121,14 +121,14 @@ public class AudioManager : MonoBehaviour
         {
             if (MainAudioSource.volume >= 0)
             {
-                i += Time.deltaTime * Smooth;
+                fadeProgress += Time.deltaTime * Smooth;
                 // Always lerps from 1 toward 0, ignoring the current volume, so the first frame
                 // jumps to near 1.
-                MainAudioSource.volume = Mathf.Lerp(1, 0, i);
+                MainAudioSource.volume = Mathf.Lerp(1, 0, fadeProgress);
                 if (MainAudioSource.volume <= 0)
                 {
                     AnimateVolumeDown = false;
-                    i = 0;
+                    fadeProgress = 0;
                 }
             }
         }
@@ -139,12 +139,12 @@ public class AudioManager : MonoBehaviour
         {
             if (MainAudioSource.volume <= 1)
             {
-                i += Time.deltaTime * Smooth;
-                MainAudioSource.volume = Mathf.Lerp(0, 1, i);
+                fadeProgress += Time.deltaTime * Smooth;
+                MainAudioSource.volume = Mathf.Lerp(0, 1, fadeProgress);
                 if (MainAudioSource.volume >= 1)
                 {
                     AnimateVolumeUp = false;
-                    i = 0;
+                    fadeProgress = 0;
                 }
             }
         }

@@ -97,11 +97,11 @@ public class CameraFollow : MonoBehaviourHelper
         camXRotValue = Mathf.Clamp(camXRotValue, -18, 18);
 
         // The 10 degree rest tilt offsets pitch, so the clamp yields pitch from -10 to 24 degrees.
-        var abc = Quaternion.Euler(new Vector3(-camYRotValue + 10, camXRotValue));
+        var targetRotation = Quaternion.Euler(new Vector3(-camYRotValue + 10, camXRotValue));
 
-        abc = Quaternion.Lerp(abc, DefaultRot, Time.fixedDeltaTime * 0.4f);
+        targetRotation = Quaternion.Lerp(targetRotation, DefaultRot, Time.fixedDeltaTime * 0.4f);
         
-        transform.rotation = Quaternion.Lerp(transform.rotation, abc, Time.fixedDeltaTime * 4.2f);
+        transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, Time.fixedDeltaTime * 4.2f);
     }
 
     public void LookAtObjectAndComeback(GameObject Object, float Damping, float DelayedTime)

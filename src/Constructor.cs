@@ -10,12 +10,9 @@ public class Constructor : InteractiveObject
     public GameObject[] Lights;
     public float MaxEnergy = 1000f;
     public float DoorHeight = 2.75f;
-    /// <summary>
-    /// Trigger true means energy is filling, false means it is draining.
-    /// </summary>
     private float CurrEnergy = 1f;
-    private bool Trigger = true;
-    private ThirdPersonUserControl CharacterController;
+    private bool IsFilling = true;
+    private ThirdPersonUserControl CharacterControl;
     public ParticleSystem Effect;
     public Renderer DoorFrameRenderer;
     public Renderer DoorBodyRenderer;
@@ -27,7 +24,7 @@ public class Constructor : InteractiveObject
     public AudioSource DoorSFXObj;
     void Start()
     {
-        CharacterController = GlobalGameCharacter.GetComponent<ThirdPersonUserControl>();
+        CharacterControl = GlobalGameCharacter.GetComponent<ThirdPersonUserControl>();
         SFXObj = GetComponent<AudioSource>();
     }
     IEnumerator ContructOn(float waitTime)
@@ -87,11 +84,11 @@ public class Constructor : InteractiveObject
         {
             if (CurrEnergy > MaxEnergy)
             {
-                Trigger = false;
+                IsFilling = false;
             }
             else if (CurrEnergy < 0)
             {
-                Trigger = true;
+                IsFilling = true;
             }
             // Above 96.5% (965 of 1000) the door shows ActivatedColor as the cue to switch off.
             if (CurrEnergy > MaxEnergy * 0.965f)
@@ -104,7 +101,7 @@ public class Constructor : InteractiveObject
                 DoorFrameRenderer.material.SetColor("_ConstructColor", DeactivatedColor);
                 DoorBodyRenderer.material.SetColor("_ConstructColor", DeactivatedColor);
             }
-            if (Trigger)
+            if (IsFilling)
             {
                 float multConstant = 1f;
                 // Near full, gain drops to a tenth, which holds energy in the 95% to 100% window
@@ -112,8 +109,8 @@ public class Constructor : InteractiveObject
                 if (CurrEnergy > MaxEnergy * 0.965f) multConstant = 0.1f;
                 // Gain is the summed absolute x and z movement, added once per frame with no
                 // deltaTime factor.
-                float xDir = (Mathf.Abs(CharacterController.Movement.x) + Mathf.Abs(CharacterController.Movement.z)) * multConstant;
-                CurrEnergy += xDir;
+                float energyDelta = (Mathf.Abs(CharacterControl.Movement.x) + Mathf.Abs(CharacterControl.Movement.z)) * multConstant;
+                CurrEnergy += energyDelta;
                 // Maps energy 0..MaxEnergy onto height 0..DoorHeight, e.g. 500 of 1000 gives 1.375
                 // with 2.75.
                 float DoorHeightRemap = GameUtility.Remap(CurrEnergy, 0, MaxEnergy, 0, DoorHeight);
@@ -128,8 +125,8 @@ public class Constructor : InteractiveObject
                 float multConstant = 1f;
                 // Near empty, below 35 of 1000, the drain slows to a tenth.
                 if (CurrEnergy < MaxEnergy * 0.035f) multConstant = 0.1f;
-                float xDir = -(Mathf.Abs(CharacterController.Movement.x) + Mathf.Abs(CharacterController.Movement.z)) * multConstant;
-                CurrEnergy += xDir;
+                float energyDelta = -(Mathf.Abs(CharacterControl.Movement.x) + Mathf.Abs(CharacterControl.Movement.z)) * multConstant;
+                CurrEnergy += energyDelta;
                 float DoorHeightRemap = GameUtility.Remap(CurrEnergy, 0, MaxEnergy, 0, DoorHeight);
 
                 DoorFrameRenderer.material.SetFloat("_ConstructY", DoorHeightRemap);
@@ -178,12 +175,12 @@ public class Constructor : InteractiveObject
     {
         float currentintensity = 0f;
         float starttime = 0;
-        float currentIntensity = Object.GetComponent<Renderer>().sharedMaterial.GetColor("_Color").a;
+        float startIntensity = Object.GetComponent<Renderer>().sharedMaterial.GetColor("_Color").a;
         const float intensity = 0.1f;
         while (Object.GetComponent<Renderer>().sharedMaterial.GetColor("_Color").a > intensity)
         {
             starttime += Time.deltaTime * damping;
-            currentintensity = Mathf.Lerp(currentIntensity, intensity, starttime);
+            currentintensity = Mathf.Lerp(startIntensity, intensity, starttime);
             Color c = Object.GetComponent<Renderer>().sharedMaterial.GetColor("_Color");
             c.a = currentintensity;
             Object.GetComponent<Renderer>().sharedMaterial.SetColor("_Color", c);

@@ -87,13 +87,13 @@ public class DividedWorldLantern : InteractiveObject
         }
         float starttime = 0.0f;
         GlobalAudioManager.SetSFXAndPlay("LampOff");
-        float currentIntensity = Object.GetComponent<Renderer>().material.GetFloat("_MultColor");
+        float startIntensity = Object.GetComponent<Renderer>().material.GetFloat("_MultColor");
         // Floor is 0.1, not 0, so an off lantern keeps a faint glow; the loop runs until the fade
         // has had its time, then snaps to that value.
         while (starttime < 1f)
         {
             starttime += Time.deltaTime * damping;
-            float mod = Mathf.Lerp(currentIntensity, 0.1f, starttime);
+            float mod = Mathf.Lerp(startIntensity, 0.1f, starttime);
 
             Object.GetComponent<Renderer>().material.SetFloat("_MultColor", mod);
             RealLight.intensity = Mathf.Lerp(5f, 0f, starttime);

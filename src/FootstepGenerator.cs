@@ -159,18 +159,18 @@ public class FootstepGenerator : MonoBehaviour
 			Vector3 normalDir = Vector3.Cross(refDir,lookDir);
 			Vector3 normalDirInv = normalDir * -1;
 
-			Vector3 GenPos;
+			Vector3 sideOffset;
 
 			// Even steps go to one side and odd steps to the other, which alternates the feet.
 			if (i % 2 == 0) {
-				GenPos = normalDir * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
+				sideOffset = normalDir * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
 			} else {
-				GenPos = normalDirInv * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
+				sideOffset = normalDirInv * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
 			}
 
 			ParticleInfoNode node = new ParticleInfoNode();
 			// The X range adds jitter along the path and the Z range sets the sideways distance.
-			node.position = lastPos + (lookDir * Random.Range(RandRangeValsX.x,RandRangeValsX.y)) + GenPos;
+			node.position = lastPos + (lookDir * Random.Range(RandRangeValsX.x,RandRangeValsX.y)) + sideOffset;
 			node.rotation = Quaternion.Euler(eulers);
 			FootstepDatas[i-1] = node;
 
@@ -440,16 +440,16 @@ public class FootstepGenerator : MonoBehaviour
 			Vector3 normalDir = Vector3.Cross(refDir,lookDir);
 			Vector3 normalDirInv = normalDir * -1;
 
-			Vector3 GenPos;
+			Vector3 sideOffset;
 
 			if (i % 2 == 0) {
-				GenPos = normalDir * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
+				sideOffset = normalDir * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
 			} else {
-				GenPos = normalDirInv * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
+				sideOffset = normalDirInv * Random.Range (RandRangeValsZ.x, RandRangeValsZ.y);
 			}
 
 
-			Gizmos.DrawWireSphere (lastPos + (lookDir * Random.Range(RandRangeValsX.x,RandRangeValsX.y)) + GenPos, 0.15f);
+			Gizmos.DrawWireSphere (lastPos + (lookDir * Random.Range(RandRangeValsX.x,RandRangeValsX.y)) + sideOffset, 0.15f);
 
 			lastPos = point;
 		}

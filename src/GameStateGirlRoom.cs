@@ -44,7 +44,7 @@ public class GameStateGirlRoom : MonoBehaviour {
     /// </summary>
     private bool CheckStory() {
         // An empty Stories array counts as all seen, so the ending starts at the first check.
-        foreach (StoryObject ie in Stories) if (!ie.IsShowed) return false;
+        foreach (StoryObject story in Stories) if (!story.IsShowed) return false;
         return true;
     }
 

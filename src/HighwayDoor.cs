@@ -95,9 +95,9 @@ public class HighwayDoor : OpenableObject
         int[] ShuffleID = new int[DoorCount];
         for (int i = 0; i < DoorCount; ++i )
         {
-            int Temp = Random.Range(0, DoorCount - i);
-            ShuffleID[i] = NPool[Temp];
-            NPool.RemoveAt(Temp);            
+            int pick = Random.Range(0, DoorCount - i);
+            ShuffleID[i] = NPool[pick];
+            NPool.RemoveAt(pick);            
         }
 
         HighwayDoor[] Doors = new HighwayDoor[DoorCount];

@@ -26,12 +26,12 @@ public class HighwayEnding : EndingBehaviour
 
     public override void PlayEnding(int NextStageID)
     {
-        var AS = GetComponent<AudioSource>();
-        AS.clip = GlobalAudioManager.GetSFX("Appear1");
-        AS.pitch = 1f;
-        AS.volume = 0.4f;
+        var audioSource = GetComponent<AudioSource>();
+        audioSource.clip = GlobalAudioManager.GetSFX("Appear1");
+        audioSource.pitch = 1f;
+        audioSource.volume = 0.4f;
         // Appear sound at 0.4 volume, starting after 0.22 s.
-        AS.PlayDelayed(0.22f);
+        audioSource.PlayDelayed(0.22f);
 
         EventGirl.SetActive(true);
         EventGirlMask.SetActive(true);

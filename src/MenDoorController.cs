@@ -116,20 +116,20 @@ public class MenDoorController : OpenableObject {
     /// </summary>
     void OpenDoorStep03()
     {
-        Vector3 origin = new Vector3(0,-15,0);
-        LeanTween.rotateLocal(GirlDoorTransform, origin, 0.7f).setEase(LeanTweenType.easeOutQuad);
+        Vector3 targetRotation = new Vector3(0,-15,0);
+        LeanTween.rotateLocal(GirlDoorTransform, targetRotation, 0.7f).setEase(LeanTweenType.easeOutQuad);
         GirlDoor.Open03();
     }
     void OpenDoorStep02()
     {
-        Vector3 origin = new Vector3(0, -27, 0);
-        LeanTween.rotateLocal(GirlDoorTransform, origin, 1).setEase(LeanTweenType.easeOutQuad);
+        Vector3 targetRotation = new Vector3(0, -27, 0);
+        LeanTween.rotateLocal(GirlDoorTransform, targetRotation, 1).setEase(LeanTweenType.easeOutQuad);
         GirlDoor.Open02();
     }
     void OpenDoorStep01()
     {
-        Vector3 origin = new Vector3(0, -78, 0);
-        LeanTween.rotateLocal(GirlDoorTransform, origin, 1.45f).setEase(LeanTweenType.easeOutQuad);
+        Vector3 targetRotation = new Vector3(0, -78, 0);
+        LeanTween.rotateLocal(GirlDoorTransform, targetRotation, 1.45f).setEase(LeanTweenType.easeOutQuad);
         // The first orb already starts the ending.
         GroundOwner.EndingObj.InitEnding();
         GirlDoor.Open01();

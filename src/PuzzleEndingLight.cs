@@ -48,16 +48,14 @@ public class PuzzleEndingLight : MonoBehaviourHelper {
         // after 6.35 s.
         if (Manager.LightLastID == LightID)
         {
-            float GlobalVolume = 0.5f;
-            GlobalAudioManager.ToggleVolumeDown(GlobalVolume);
+            GlobalAudioManager.ToggleVolumeDown(0.5f);
             GlobalGameState.ScreenFadeIn.GetComponent<ScreenFader>().FadeIn();
             Invoke("LoadNextScene", 6.35f);
 
         }
         else
         {
-            float GlobalVolume = 0.7f;
-            GlobalAudioManager.ToggleVolumeUp(GlobalVolume);
+            GlobalAudioManager.ToggleVolumeUp(0.7f);
             // Any other ID spawns the next light, so the trail grows one light at a time.
             Manager.SpawnLight();
         }

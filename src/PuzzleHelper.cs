@@ -21,26 +21,25 @@ public class PuzzleHelper : MonoBehaviourHelper {
         }
         float dist = Vector3.Distance(System.transform.position, GlobalGameCharacter.transform.position);
         // Rain holds within 10 units and darkness within 30, so the sky darkens before rain falls.
-        // The field names swap these roles.
-        if (dist < 10.0f && !IsDarken)
+        if (dist < 10.0f && !IsRaining)
         {
             System.StartRaining();
-            IsDarken = true;
-        }
-        else if(dist > 10.0f && IsDarken)
-        {
-            System.StopRaining();
-            IsDarken = false;
-        }
-        if (dist < 30.0f && !IsRaining) 
-        {
-            System.StartDarken();
             IsRaining = true;
         }
-        else if(dist > 30.0f && IsRaining)
+        else if(dist > 10.0f && IsRaining)
+        {
+            System.StopRaining();
+            IsRaining = false;
+        }
+        if (dist < 30.0f && !IsDarken) 
+        {
+            System.StartDarken();
+            IsDarken = true;
+        }
+        else if(dist > 30.0f && IsDarken)
         {
             System.StopDarken();
-            IsRaining = false;
+            IsDarken = false;
         }
 	}
 }

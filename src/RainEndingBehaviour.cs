@@ -16,8 +16,7 @@ public class RainEndingBehaviour : EndingBehaviour {
         GlobalGameCharacter.StopInputAndResetIn(2.5f);
         Invoke("LightOnDoor0", 1.0f);
         GlobalCamera.LookAtObjectAndComeback(EndingCameraTarget, 0.5f, 4.2f);
-        float GlobalVolume = 0.5f;
-        GlobalAudioManager.ToggleVolumeDown(GlobalVolume);
+        GlobalAudioManager.ToggleVolumeDown(0.5f);
         // Stops darkness, rain and their sounds together so no thunder lands during the ending.
         TrunOffPhenomenon();
     }
@@ -42,8 +41,7 @@ public class RainEndingBehaviour : EndingBehaviour {
     }
     private void InitLastBGM()
     {
-        float GlobalVolume = 0.5f;
-        GlobalAudioManager.ToggleVolumeUp(GlobalVolume);
+        GlobalAudioManager.ToggleVolumeUp(0.5f);
         GlobalAudioManager.SetBGMAndPlay("secretarea_loop");
     }
     private void InitLastLight()

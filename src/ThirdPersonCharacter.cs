@@ -141,12 +141,12 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 		UpdateAnimator(move); // send input and other state parameters to the animator
 	}
 
-	public void StopInputAndResetIn(float Time)
+	public void StopInputAndResetIn(float duration)
 	{
 		m_ForwardAmount = 0f;
 		m_TurnAmount = 0f;
 		GameUtility.AllowUserInput = false;
-		Invoke("ResetInput",Time);
+		Invoke("ResetInput",duration);
 	}
 
 	void ResetInput()
@@ -252,8 +252,8 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 		    	if(CurrentObject.PlayerInFront)
 		    	{
 					PlayerAnimator.SetTrigger("DoorOpen");
-					float Speed = 0.25f;
-					StartCoroutine(GameUtility.StopUserInputForTime(PlayerAnimator.GetCurrentAnimatorStateInfo(0).length*(Speed)));
+					float clipFraction = 0.25f;
+					StartCoroutine(GameUtility.StopUserInputForTime(PlayerAnimator.GetCurrentAnimatorStateInfo(0).length*(clipFraction)));
 					StartCoroutine(GameUtility.LookAtInteraction(CurrentObject.InteractionLookTarget, 2.5f, gameObject));
 					CurrentObject.Interact();
 		    	}
@@ -285,8 +285,8 @@ public class ThirdPersonCharacter : MonoBehaviourHelper
 		    	if(CurrentObject.PlayerInFront)
 		    	{
 					PlayerAnimator.SetTrigger("DoorOpen");
-					float Speed = 0.5f;
-					StartCoroutine(GameUtility.StopUserInputForTime(PlayerAnimator.GetCurrentAnimatorStateInfo(0).length*(Speed)));
+					float clipFraction = 0.5f;
+					StartCoroutine(GameUtility.StopUserInputForTime(PlayerAnimator.GetCurrentAnimatorStateInfo(0).length*(clipFraction)));
 					StartCoroutine(GameUtility.LookAtInteraction(CurrentObject.InteractionLookTarget, 2.5f, gameObject));
 					CurrentObject.Interact();
 			    }
